@@ -1,0 +1,17 @@
+using UnityEngine;
+public class CollectablesCollectorScript : ObjectBuilderScript
+{
+	private void OnDrawGizmosSelected()
+	{
+		if (!(currentPosition == null))
+		{
+			Gizmos.color = gizmoColor;
+			for (int i = 0; i <= 6; i++)
+			{
+				// Draws seven markers, heights 0 through 6, one platformHeight apart above the
+				// cursor.
+				Gizmos.DrawSphere(currentPosition.position + Vector3.up * (float)i * platformHeight, 0.15f);
+			}
+		}
+	}
+}

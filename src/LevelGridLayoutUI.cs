@@ -1,0 +1,38 @@
+using UnityEngine;
+
+public class LevelGridLayoutUI : MonoBehaviour {
+    [SerializeField] private SceneManagerData sceneDataList;
+    [SerializeField] private GameObject gridElement;
+    [SerializeField] private GameObject grid;
+
+    public bool isAllUnlocked = false;
+
+    // Use this for initialization
+    void Start() {
+        var progressManager = FindObjectOfType<ProgressManager>();
+        var lastOpenedlevelId = progressManager.GetLastOpenedLevel().id;
+
+        int num = 1;
+        bool isOpen = false;
+
+        LullDebug.Debug("LevelGridLayoutUI started");
+
+        // Index 0 of the scene list is skipped. The list index is used as the level id, while num
+        // counts only Level entries to give the displayed number.
+        for (int i = 1; i < sceneDataList.sceneList.Count; i++)
+        {
+            if (sceneDataList.sceneList[i].sceneType == SceneData.SceneType.Level)
+            {
+                var curPanel = Instantiate(gridElement, grid.transform);
+                curPanel.transform.SetAsLastSibling();
+                var panelUI = curPanel.GetComponent<LevelGridElementUI>();
+                // A level is open when its scene index is at or below the last opened level id, or
+                // when isAllUnlocked is set.
+                isOpen = (isAllUnlocked) ? true : (i <= lastOpenedlevelId) ? true : false;
+                panelUI.SetlevelInfo(isOpen, i, num, progressManager.GetRating(i));
+                num++;
+                LullDebug.Debug("Level added");
+            }
+        }
+    }
+}
