@@ -1,4 +1,3 @@
-using Controllers.Visual;
 using UnityEngine;
 
 /// <summary>

@@ -45,6 +45,12 @@ public static class GlobalParams {
     public static string SAVE_PARAMS_LOSEPANELUITUTORIAL_COUNT= "losePanelUITutorial";
     public static string SAVE_PARAMS_ADS = "localizationstatus";
 
+    /// <summary>
+    /// Stored values of on/off switches such as the music and effects settings.
+    /// </summary>
+    public static int YES_VALUE = 1;
+    public static int NO_VALUE = 0;
+
     public static string URL_MARKET_ANDROID = "market://details?id=" + "com.melvaLor.lullaby";
     public static string URL_MARKET_IOS = "https://www.melvalor.net/";
 

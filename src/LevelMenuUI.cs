@@ -1,6 +1,4 @@
-using DigitalRubyShared;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 public class LevelMenuUI : BaseUI {

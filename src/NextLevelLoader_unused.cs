@@ -1,4 +1,3 @@
-using DebugSystem;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

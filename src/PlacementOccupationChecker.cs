@@ -1,6 +1,4 @@
 using System;
-using Controllers;
-using DebugSystem;
 using UnityEngine;
 
 /// <summary>

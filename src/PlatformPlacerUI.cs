@@ -1,6 +1,3 @@
-using Controllers;
-using DebugSystem;
-using LullRootSetup;
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using System;
-using DebugSystem;
 using UnityEngine;
 
 public class TeleportPlatform : MonoBehaviour

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+/// <summary>
+/// The Loader scene's script: once every preloaded scene is ready, it starts the first of them.
+/// </summary>
+public class SceneLoader : MonoBehaviour
+{
+    private bool isStarted = false;
+
+    private void Update()
+    {
+        // The progress is NaN until a load has begun, and the comparison is false then.
+        if (!isStarted && LullAbySceneManager.GetAsyncLoadProgress() >= 1f) {
+            isStarted = true;
+            LullAbySceneManager.StartPreloadedScene();
+        }
+    }
+}
