@@ -149,6 +149,7 @@ public static class ExampleScenes
         for (int i = 1; i <= 2; i++)
         {
             var image = MakeUI("Frame " + i, canvas).AddComponent<Image>();
+            image.gameObject.AddComponent<CanvasGroup>().alpha = 0f;
             var texts = new List<GameObject> { MakeText("Frame " + i + " Text", canvas).gameObject };
             object frame = Activator.CreateInstance(frameType);
             Set(frame, ("image", image), ("texts", texts));

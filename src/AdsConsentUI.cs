@@ -62,6 +62,7 @@ public class AdsConsentUI : MonoBehaviour
     /// </summary>
     void ConsentLogic()
     {
+        SaveGame.OnLoaded -= LoadHandler;
         startScene.Initialize();
         if (adsManager == null)
             adsManager = AdsManager.singleton;

@@ -282,7 +282,7 @@ namespace StandIn
                 }
                 catch (TargetInvocationException e)
                 {
-                    throw e.InnerException;
+                    System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
                 }
             });
         }

@@ -266,7 +266,9 @@ namespace UnityEngine
 
     public class CanvasGroup : Behaviour
     {
-        public float alpha = 1f;
+        private float alphaValue = 1f;
+        /// <summary>Kept within 0..1, as the engine clamps it.</summary>
+        public float alpha { get { return alphaValue; } set { alphaValue = Mathf.Clamp01(value); } }
         public bool interactable = true;
         public bool blocksRaycasts = true;
     }
