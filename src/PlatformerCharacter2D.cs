@@ -105,12 +105,16 @@ namespace UnityStandardAssets._2D
         }
 
         /// <summary>
-        /// While idle the body keeps its place: no velocity and no gravity.
+        /// While idle the character stands (no speed of its own, no jump) but still falls onto the
+        /// ground below, where the Idle animation plays: after a respawn it lands on the respawn
+        /// platform during the wait.
         /// </summary>
         public void InvokeIdle(bool isIdle)
         {
             m_IsIdle = isIdle;
-            UpdateFreeze();
+            if (isIdle) {
+                Body.velocity = new Vector2(0f, Body.velocity.y);
+            }
             SetAnimBool("isIdle", isIdle);
         }
 
@@ -215,10 +219,10 @@ namespace UnityStandardAssets._2D
             }
         }
 
-        // Idle or dead, the body neither falls nor moves; its own gravity scale comes back after.
+        // Dead, the body neither falls nor moves; its own gravity scale comes back after.
         private void UpdateFreeze()
         {
-            bool frozen = m_IsIdle || m_IsDead;
+            bool frozen = m_IsDead;
             if (frozen && !m_IsFrozen) {
                 m_GravityScale = Body.gravityScale;
                 Body.gravityScale = 0f;

@@ -121,7 +121,9 @@ namespace UnityEngine.SceneManagement
         {
             if (mode == LoadSceneMode.Single)
             {
-                foreach (GameObject go in Engine.LiveObjects().Where(g => g.scene != Engine.dontDestroyOnLoad && g.transform.parent == null))
+                // The engine leaves the order of the roots open; the last made goes first, so the
+                // scene's managers (made first) are still there while the others disable.
+                foreach (GameObject go in Engine.LiveObjects().Where(g => g.scene != Engine.dontDestroyOnLoad && g.transform.parent == null).Reverse())
                 {
                     if (!go.destroyed)
                     {
@@ -164,7 +166,7 @@ namespace UnityEngine.SceneManagement
             {
                 return;
             }
-            foreach (GameObject go in Engine.LiveObjects().Where(g => g.scene == record && g.transform.parent == null))
+            foreach (GameObject go in Engine.LiveObjects().Where(g => g.scene == record && g.transform.parent == null).Reverse())
             {
                 Engine.DestroyNow(go);
             }
