@@ -24,14 +24,6 @@ public class StartAndMenuTests : GameTest
         Assert.Equal(scene, ActiveScene);
     }
 
-    /// <summary>
-    /// Leaving a started level makes ElementSetPlacerUI, CameraEffects and GameUI throw in their
-    /// OnDisable (LevelManager.singleton is gone by then): a fault of the level's own jobs, not of
-    /// scene loading, so it is set aside here.
-    /// </summary>
-    private static void ForgetLevelTeardownErrors() =>
-        Engine.Errors.RemoveAll(e => e is System.NullReferenceException && e.StackTrace.Contains(".OnDisable()"));
-
     /// <summary>A fresh launch that plays Level 2 to its finish with that many snowflakes picked up.</summary>
     private static void FinishLevel2(int snowflakes)
     {
@@ -169,7 +161,6 @@ public class StartAndMenuTests : GameTest
         WaitFor("Main Menu");
         Assert.Equal(-1, LullAbySceneManager.CurrentSceneID);
         Assert.Equal(new[] { "Level 2", "Level 3" }, played);
-        ForgetLevelTeardownErrors();
     }
 
     [Fact]
