@@ -206,12 +206,15 @@ public static class ExampleScenes
             ("m_GroundCheck", Make("GroundCheck", aby.transform, new Vector3(0, -0.5f)).transform),
             ("m_WhatIsGround", (LayerMask)(1 << GroundLayer)),
             ("m_Anim", bones));
-        Set(manager, ("playerGO", aby), ("platformSetSize", 6));
+        Set(manager, ("playerGO", aby));
 
-        var ground = Make("Start Ground", null, new Vector3(-1.5f, -0.75f));
-        ground.layer = GroundLayer;
-        Box(ground, 9f, 0.5f, false);
-        ground.AddComponent<MovableObject>();
+        foreach (var (name, x, width) in new[] { ("Start Ground", -1.5f, 9f), ("Finish Ground", 29f, 10f) })
+        {
+            var ground = Make(name, null, new Vector3(x, -0.75f));
+            ground.layer = GroundLayer;
+            Box(ground, width, 0.5f, false);
+            ground.AddComponent<MovableObject>();
+        }
         var startPoint = Add<RespawnPoint>(MakePiece("Start Point", Vector3.zero, 1f, 1f), ("height", 1));
         var checkpoint = MakePiece("Checkpoint", new Vector3(15f, 1f), 1f, 8f);
         Add<RespawnPoint>(checkpoint, ("height", 1));
@@ -254,7 +257,7 @@ public static class ExampleScenes
         Box(checker, 3f, 1f, true);
         Add<PlacementOccupationChecker>(checker, ("height", 1), ("isPlatformsChecker", true), ("platformExemplair", exemplar));
         Add<PlatformPlacerUI>(Make("Platform Placer"), ("placementChecker", checker), ("elementPlacerUI", elements), ("platformLevelHeight", 1.5f));
-        var reuser = Make("Platform Reuser", null, new Vector3(-12f, 0.75f));
+        var reuser = Make("Platform Reuser", null, new Vector3(-8f, 0.75f));
         Box(reuser, 1f, 10f, true);
         reuser.AddComponent<PlatformReuser>();
         var effect = Make("Selection Effect");

@@ -63,11 +63,11 @@ public class LevelPlayTests : GameTest
         var slots = Find<ElementSetPlacerUI>();
         Assert.True(slots.isInited);
         Assert.Equal(new Vector3(4.5f, -0.75f, 0f), Level.startPosition);
-        Assert.Equal(18, Object.FindObjectsOfType<Platform>().Length);
+        Assert.Equal(3 * Level.platformSetSize, Object.FindObjectsOfType<Platform>().Length);
         for (int height = 1; height <= 3; height++)
         {
             Assert.Null(GameObject.Find("Row " + height));
-            Assert.Equal(6, Set.GetListCount(height));
+            Assert.Equal(Level.platformSetSize, Set.GetListCount(height));
             Assert.All(Set.GetList(height), p => Assert.Equal(height, p.GetComponent<Platform>().height));
             Assert.Equal(slots.GetPlacePosition(height, Head(height)), Head(height).transform.position);
             Assert.All(Set.GetList(height).Skip(1), p => Assert.Equal(new Vector3(200, 200, -100), p.transform.position));
@@ -98,7 +98,7 @@ public class LevelPlayTests : GameTest
         TapSlot(1);
         Transform last = TapSlot(1).transform, top = TapSlot(3).transform;
         Assert.Equal(last.position + new Vector3(3f, 3f, 0f), top.position);
-        Assert.Equal(2, Set.GetListCount(1));
+        Assert.Equal(Level.platformSetSize - 4, Set.GetListCount(1));
 
         // The run scrolls the first platform to the reuser, which queues it again at its height.
         Engine.Advance(5.8f);
@@ -123,7 +123,7 @@ public class LevelPlayTests : GameTest
         Assert.False(blocked.IsSelectable);
         Assert.Equal(Color.red, Field<SpriteRenderer>(blocked, "backgrSprite").color);
         Engine.Tap(blocked.gameObject);
-        Assert.Equal(6, Set.GetListCount(1));
+        Assert.Equal(Level.platformSetSize, Set.GetListCount(1));
 
         // A platform met in the slot (e.g. one the level designer left in the world) unblocks
         // the slots and moves the placement on by its width.
