@@ -38,7 +38,9 @@ public class CameraEffects : MonoBehaviour
 
     private void Unsubscribe()
     {
-        LevelManager.singleton.OnPlayerDie -= OnPLayerDieHandler;
+        // The level manager may be destroyed first when the scene unloads.
+        if (LevelManager.singleton != null)
+            LevelManager.singleton.OnPlayerDie -= OnPLayerDieHandler;
         collectableController.OnCurrencyAdded -= OnCurrencyAddedHandler;
     }
 

@@ -55,7 +55,8 @@ public class ElementSetPlacerUI : MonoBehaviour {
         if (isInited) {
             elementPlacer.OnPlatformRemoved -= PlatformRemoveHandler;
             elementPlacer.OnPlatformListChanged -= OnPlatformListChangedHandler;
-            LevelManager.singleton.OnNewStartSet -= OnRespawnHandler;
+            if (LevelManager.singleton != null)
+                LevelManager.singleton.OnNewStartSet -= OnRespawnHandler;
         }
         PlacementOccupationChecker.OnFinishDetected -= OnFinishDetectedHandler;
         PlacementOccupationChecker.OnObstacleInPlacementZoneDetected -= OnBlockedHandler;

@@ -98,6 +98,8 @@ public class GameUI : BaseUI {
     /// </summary>
     private void OnDisable()
     {
+        if (LevelManager.singleton == null)
+            return;
         LevelManager.singleton.OnLevelFinish -= OnLevelFinishHandler;
         LevelManager.singleton.OnLevelLost -= OnLevelLostHandler;
     }

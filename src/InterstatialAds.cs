@@ -57,7 +57,7 @@ public class InterstatialAds : MonoBehaviour, IInterstitialAdListener
         {
             // A failed or offline attempt is recorded as a debt, so the next level tries again no
             // matter the interval.
-            if (adsManager.TryShowInterstitial() == false || Application.internetReachability == NetworkReachability.NotReachable)
+            if (Application.internetReachability == NetworkReachability.NotReachable || adsManager.TryShowInterstitial() == false)
             {
                 isShowDebt = true;
                 callbackAfterInterstitial?.Invoke();

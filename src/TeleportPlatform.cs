@@ -89,7 +89,10 @@ public class TeleportPlatform : MonoBehaviour
 
     private void OnDestroy()
     {
-        character = null;
+        // A platform that removed itself for lack of a destination leaves the shared character to
+        // the other teleports of the level.
+        if (destination != null)
+            character = null;
     }
     #endregion
 }
