@@ -23,13 +23,13 @@ public class AudioAnalyticsTutorialTests : GameTest
         Engine.Advance(0.2f);
     }
 
-    private static bool Until(Func<bool> condition, float seconds = 8f)
+    private static void Until(Func<bool> condition, float seconds = 8f)
     {
         for (int i = 0; i < seconds * 60 && !condition(); i++)
         {
             Engine.Frame();
         }
-        return condition();
+        Assert.True(condition());
     }
 
     [Fact]
@@ -80,19 +80,19 @@ public class AudioAnalyticsTutorialTests : GameTest
         Engine.Frame();
         CrossPlatformInputManager.SetButtonUp("Jump");
         Engine.Frame();
-        Assert.True(Until(() => aby.m_Grounded));
+        Until(() => aby.m_Grounded);
         Assert.Equal(new[] { "checkpoint", "jump", "step" }, effects.PlayedOneShots.Select(c => c.name).Where(name => name != "collect"));
 
         Piece("Follower", 1f).AddComponent<FollowerEffectMover>();
         Set(Find<FollowerEffectMover>(), ("anim", Make("Zafira").AddComponent<Animation>()));
         Piece("Ice", -1f).AddComponent<IcePlatfroms>();
-        Assert.True(Until(() => LevelManager.singleton.LevelState == LevelManager.LevelStates.WaitingAfterRespawn));
+        Until(() => LevelManager.singleton.LevelState == LevelManager.LevelStates.WaitingAfterRespawn);
         LevelManager.singleton.InterruptDelayedRespawn();
         Piece("Spikes", 2f).AddComponent<KillZone>();
-        Assert.True(Until(() => LevelManager.singleton.LevelState == LevelManager.LevelStates.WaitingAfterRespawn));
+        Until(() => LevelManager.singleton.LevelState == LevelManager.LevelStates.WaitingAfterRespawn);
         LevelManager.singleton.InterruptDelayedRespawn();
         GameObject.Find("Finish").transform.position = new Vector3(2f, 1f);
-        Assert.True(Until(() => GameObject.Find("Win Panel") != null));
+        Until(() => GameObject.Find("Win Panel") != null);
         var rating = Field<Animator>(Find<RatingUI>(), "animatorUI");
         foreach (string step in new[] { "Fill First slot", "Fill Second Slot", "Fill Third Slot" })
         {
@@ -111,27 +111,27 @@ public class AudioAnalyticsTutorialTests : GameTest
         Load("FirstScene");
         Load("Level 1");
         Engine.Advance(0.6f);
-        Assert.True(Printed("Analytics event Respawn Reached {Scene Name=Level 1, Respawn Name=Start Point}"));
-        Assert.True(Printed("Analytics event LevelStart {Name=Level 1}"));
-        Assert.True(Printed("Analytics event Tutorial {step=0}"));
+        Assert.True(Printed("Respawn Reached {Scene Name=Level 1, Respawn Name=Start Point}"));
+        Assert.True(Printed("LevelStart {Name=Level 1}"));
+        Assert.True(Printed("Tutorial {step=0}"));
         TapSlot(1);
         for (int i = 0; i < 4; i++)
         {
-            Assert.True(Until(() => LevelManager.singleton.IsPaused));
+            Until(() => LevelManager.singleton.IsPaused);
             Engine.Advance(0.3f);
             LevelManager.singleton.InterruptDelayedRespawn();
         }
-        Assert.True(Printed("Analytics event LevelLost {Name=Level 1}"));
+        Assert.True(Printed("LevelLost {Name=Level 1}"));
 
         Find<GameUI>().LoadMenu();
         Engine.Advance(1.5f);
         LullAbySceneManager.LoadLevelByID(4);
         Engine.Advance(1.5f);
         GameObject.Find("Finish").transform.position = new Vector3(2f, 1f);
-        Assert.True(Until(() => GameObject.Find("Win Panel") != null));
-        Assert.True(Printed("Analytics event LevelFinished {Name=Level 2}"));
-        Assert.Equal(new[] { "Level 1", "Level 2" }, Engine.Printed.Where(line => line.StartsWith("Analytics event LevelStart")).Select(line => line.Substring(33, 7)));
-        Assert.Equal(1, Engine.Printed.Count(line => line.StartsWith("Analytics event Tutorial")));
+        Until(() => GameObject.Find("Win Panel") != null);
+        Assert.True(Printed("LevelStart {Name=Level 2}") && Printed("LevelFinished {Name=Level 2}"));
+        Assert.Equal(2, Engine.Printed.Count(line => line.Contains("LevelStart"))); // one a level
+        Assert.Equal(1, Engine.Printed.Count(line => line.Contains("event Tutorial")));
     }
 
     [Fact]

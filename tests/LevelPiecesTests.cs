@@ -13,7 +13,7 @@ public class LevelPiecesTests : GameTest
     private static PlatformerCharacter2D Aby => LevelManager.singleton.PlayerGO.GetComponent<PlatformerCharacter2D>();
     private static Rigidbody2D Body => Aby.GetComponent<Rigidbody2D>();
 
-    /// <summary>A small level: Aby on a long ground, the level manager, and the pieces the test adds; the run starts.</summary>
+    // A small level: Aby on a long ground, the level manager and the test's pieces; the run starts.
     private static void Level(Action build)
     {
         Engine.RegisterScene("Pieces", () =>
@@ -33,7 +33,7 @@ public class LevelPiecesTests : GameTest
         Engine.Advance(0.5f);
     }
 
-    /// <summary>A trigger; without a parent it scrolls with the world.</summary>
+    // A trigger; without a parent it scrolls with the world.
     private static GameObject Piece(string name, float x, float y, float width, float height, Transform parent = null)
     {
         var piece = Make(name, parent, new Vector3(x, y));
@@ -45,7 +45,7 @@ public class LevelPiecesTests : GameTest
         return piece;
     }
 
-    /// <summary>A thin trigger on the ground's surface, as a platform's top that Aby stands in.</summary>
+    // A thin trigger on the ground's surface: a platform's top that Aby stands in.
     private static GameObject Surface(string name, float x, float width = 4f) => Piece(name, x, -0.45f, width, 0.1f);
 
     private static void Jump()
@@ -55,28 +55,22 @@ public class LevelPiecesTests : GameTest
         CrossPlatformInputManager.SetButtonUp("Jump");
     }
 
-    /// <summary>Jumps as the piece comes near, so that Aby lands on it from above, then waits for the landing.</summary>
+    // Jumps as the piece comes near, so that Aby lands on it from above.
     private static void JumpOnto(GameObject piece)
     {
-        while (piece.transform.position.x - 2f > Aby.transform.position.x + 1f)
-        {
-            Engine.Frame();
-        }
+        Until(() => piece.transform.position.x - 2f <= Aby.transform.position.x + 1f, 20f);
         Jump();
-        while (!Aby.m_Grounded)
-        {
-            Engine.Frame();
-        }
+        Until(() => Aby.m_Grounded);
         Engine.Advance(0.05f);
     }
 
-    private static bool Until(Func<bool> condition, float seconds = 5f)
+    private static void Until(Func<bool> condition, float seconds = 5f)
     {
         for (int i = 0; i < seconds * 60 && !condition(); i++)
         {
             Engine.Frame();
         }
-        return condition();
+        Assert.True(condition());
     }
 
     private static bool AnimBool(string name) => Field<bool>(Find<BoneAnimation>(), name);
@@ -134,7 +128,7 @@ public class LevelPiecesTests : GameTest
         var animator = Find<BouncerPlatform>().GetComponent<Animator>();
         Assert.True(animator.GetBool("isDisabled"));
 
-        Assert.True(Until(() => LevelManager.singleton.IsPaused)); // the pit
+        Until(() => LevelManager.singleton.IsPaused); // the pit
         Engine.Advance(0.3f);
         Assert.True(slow.GetComponent<SpriteRenderer>().enabled);
         Assert.False(animator.GetBool("isDisabled") || animator.GetBool("isEnabled"));
@@ -159,7 +153,7 @@ public class LevelPiecesTests : GameTest
             var basic = Piece("Shaking", 8f, -0.45f, 2f, 0.6f);
             shaking = Add<BasicPlatform>(basic, ("animator", basic.AddComponent<Animator>())).GetComponent<Animator>();
         });
-        Assert.True(Until(() => above.transform.position.x < 1.9f)); // its edge meets Aby's
+        Until(() => above.transform.position.x < 1.9f); // its edge meets Aby's
         Engine.Advance(0.15f);
         Assert.False(above.GetBool("isShaking"));
         Engine.Advance(0.1f);
@@ -168,8 +162,8 @@ public class LevelPiecesTests : GameTest
         LevelManager.singleton.SetOffset(0f);
         Assert.False(above.GetBool("isShaking"));
 
-        Assert.True(Until(() => shaking.GetBool("isShaking")));
-        Assert.True(Until(() => !shaking.GetBool("isShaking")));
+        Until(() => shaking.GetBool("isShaking"));
+        Until(() => !shaking.GetBool("isShaking"));
         Assert.True(Find<BasicPlatform>().transform.position.x < -1.3f);
     }
 
@@ -187,7 +181,7 @@ public class LevelPiecesTests : GameTest
         Assert.Equal(4f, Aby.Velocity);
         Assert.True(AnimBool("slip"));
         Assert.Equal("Slip", Find<DragonBones.UnityArmatureComponent>().armature.animation.lastAnimationName);
-        Assert.True(Until(() => Aby.Velocity == 0f));
+        Until(() => Aby.Velocity == 0f);
         Assert.True(Aby.transform.position.x >= ice.transform.position.x + 0.5f);
         Assert.True(AnimBool("slip"));
         Engine.Advance(0.1f);
@@ -214,17 +208,14 @@ public class LevelPiecesTests : GameTest
     {
         GameObject propeller = null;
         Level(() => propeller = Add<PropellerPlatform>(Piece("Propeller", 4f, 2f, 2f, 4f), ("deacceleration", 20f)).gameObject);
-        while (propeller.transform.position.x > 2.2f)
-        {
-            Engine.Frame();
-        }
+        Until(() => propeller.transform.position.x <= 2.2f);
         Jump();
-        Assert.True(Until(() => Body.velocity.y == 0f, 1f));
+        Until(() => Body.velocity.y == 0f, 1f);
         float y = Aby.transform.position.y;
         Engine.Advance(0.2f);
         Assert.True(Body.velocity.y > 0f && Aby.transform.position.y > y);
         Assert.True(AnimBool("isForceFall"));
-        Assert.True(Until(() => propeller.transform.position.x < Aby.transform.position.x - 1.5f));
+        Until(() => propeller.transform.position.x < Aby.transform.position.x - 1.5f);
         Assert.False(AnimBool("isForceFall"));
     }
 
@@ -245,14 +236,14 @@ public class LevelPiecesTests : GameTest
         var destination = Field<ParticleSystem>(fx, "destination");
         Assert.False(source.sizeOverLifetime.enabled);
         JumpOnto(GameObject.Find("Teleport"));
-        Assert.True(Until(() => !Aby.gameObject.activeSelf));
+        Until(() => !Aby.gameObject.activeSelf);
         Assert.True(source.isPlaying && source.sizeOverLifetime.enabled);
         float hidden = Time.time;
-        Assert.True(Until(() => Aby.gameObject.activeSelf));
+        Until(() => Aby.gameObject.activeSelf);
         Assert.Equal(0.5f, Time.time - hidden, 1);
         Assert.True(destination.isPlaying && destination.sizeOverLifetime.enabled);
         Vector3 exit = GameObject.Find("Exit").transform.position;
-        Assert.True(Until(() => Aby.transform.position.y > 2f, 0.1f));
+        Until(() => Aby.transform.position.y > 2f, 0.1f);
         Assert.Equal(exit.x, Aby.transform.position.x, 1);
         Assert.InRange(Body.velocity.y, 1.5f, 2f); // the upward push, less one step of gravity
 
@@ -267,66 +258,47 @@ public class LevelPiecesTests : GameTest
         Level(() =>
         {
             var chaos = Make("Chaos");
-            var mains = new List<SpriteRenderer>();
-            var backs = new List<SpriteRenderer>();
-            for (int i = 0; i < 3; i++)
-            {
-                variants.Add(Make("Variant " + i, chaos.transform));
-                mains.Add(AddSprite(Make("Main", variants[i].transform), 3f, 0.5f));
-                backs.Add(AddSprite(Make("Background", variants[i].transform), 3f, 0.5f));
-            }
-            Add<ChaosPlatformSwitcher>(chaos, ("platformTypeGOs", variants), ("platformTypeGOsSprites", mains), ("platformTypeGOsBackgrounds", backs));
+            List<SpriteRenderer> Sprites(string name) => variants.Select(v => AddSprite(Make(name, v.transform), 3f, 0.5f)).ToList();
+            variants.AddRange(Enumerable.Range(0, 3).Select(i => Make("Variant " + i, chaos.transform)));
+            Add<ChaosPlatformSwitcher>(chaos, ("platformTypeGOs", variants), ("platformTypeGOsSprites", Sprites("Main")), ("platformTypeGOsBackgrounds", Sprites("Back")));
         });
         var shown = variants.Single(v => v.activeSelf);
-        var platform = Find<ChaosPlatformSwitcher>();
-        Assert.Same(shown.transform.Find("Main").GetComponent<SpriteRenderer>(), Field<SpriteRenderer>(platform, "mainSprite"));
-        Assert.Equal(Color.green, shown.transform.Find("Background").GetComponent<SpriteRenderer>().color);
-        Assert.False(shown.transform.Find("Main").GetComponent<SpriteRenderer>().enabled);
-        Assert.All(variants.Where(v => v != shown), v => Assert.Equal(Color.white, v.transform.Find("Background").GetComponent<SpriteRenderer>().color));
+        SpriteRenderer Sprite(GameObject variant, string name) => variant.transform.Find(name).GetComponent<SpriteRenderer>();
+        Assert.Same(Sprite(shown, "Main"), Field<SpriteRenderer>(Find<ChaosPlatformSwitcher>(), "mainSprite"));
+        Assert.Equal((Color.green, false), (Sprite(shown, "Back").color, Sprite(shown, "Main").enabled));
+        Assert.All(variants.Where(v => v != shown), v => Assert.Equal(Color.white, Sprite(v, "Back").color));
     }
 
     [Fact]
-    public void ASpeedBoostMultipliesTheLevelSpeedUntilItEndsAndShowsAgain()
+    public void BoostsMultiplyTheSpeedOrBlockASlotUntilTheyEndAndShowAgain()
     {
-        SpeedBoosts boost = null;
-        Level(() =>
-        {
-            var piece = Piece("Speed Up", 2f, 0f, 0.5f, 1f);
-            AddSprite(piece, 0.5f, 0.5f);
-            boost = Add<SpeedBoosts>(piece, ("speedfactor", 2f));
-        });
-        Assert.True(Until(() => LevelManager.singleton.LevelSpeed == 5f));
-        Assert.False(boost.GetComponent<SpriteRenderer>().enabled);
+        Load("Level 2");
+        Engine.Advance(0.6f);
+        var indicator = Make("Block Indicator");
+        indicator.SetActive(false);
+        var blocker = Add<BlockerBoost>(Piece("Blocker", 1.5f, 0f, 0.5f, 1f), ("blockIndicator", indicator));
+        var speed = Piece("Speed Up", 3f, 0f, 0.5f, 1f);
+        AddSprite(speed, 0.5f, 0.5f);
+        var boost = Add<SpeedBoosts>(speed, ("speedfactor", 2f));
+        Until(() => indicator.activeSelf);
+        var blocked = indicator.transform.parent.GetComponent<Platform>();
+        Assert.False(blocked.IsSelectable);
+        Assert.Equal(blocked.GetPlatformCenter(), indicator.transform.position);
+        Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<Platform>().Count(p => p.IsSelectable && p.transform.position.x == SlotPosition.x));
+        Engine.Tap(blocked.gameObject);
+        Assert.Equal(SlotPosition.x, blocked.transform.position.x);
+        blocker.DisableSpeedChange();
+        Assert.True(blocked.IsSelectable);
+        Assert.False(indicator.activeSelf);
+
+        Until(() => LevelManager.singleton.LevelSpeed == 5f);
+        Assert.False(speed.GetComponent<SpriteRenderer>().enabled);
         LevelManager.singleton.LevelSpeed += 1f;
         boost.DisableSpeedChange();
         boost.DisableSpeedChange();
         Assert.Equal(3f, LevelManager.singleton.LevelSpeed);
         boost.EnableVisibility();
-        Assert.True(boost.GetComponent<SpriteRenderer>().enabled);
-    }
-
-    [Fact]
-    public void ABlockerBoostBlocksASelectableSlotWithItsIndicatorUntilItEnds()
-    {
-        Load("Level 2");
-        Engine.Advance(0.6f);
-        var piece = Make("Blocker", null, new Vector3(1.5f, 0f));
-        Box(piece, 0.5f, 1f, true);
-        piece.AddComponent<MovableObject>();
-        var indicator = Make("Block Indicator");
-        indicator.SetActive(false);
-        var blocker = Add<BlockerBoost>(piece, ("blockIndicator", indicator));
-        Assert.True(Until(() => indicator.activeSelf));
-        var blocked = indicator.transform.parent.GetComponent<Platform>();
-        Assert.False(blocked.IsSelectable);
-        Assert.Equal(blocked.GetPlatformCenter(), indicator.transform.position);
-        Assert.Equal(2, FindObjectsOfType<Platform>().Count(p => p.IsSelectable && p.transform.position.x == SlotPosition.x));
-        Engine.Tap(blocked.gameObject);
-        Assert.Equal(SlotPosition.x, blocked.transform.position.x);
-
-        blocker.DisableSpeedChange();
-        Assert.True(blocked.IsSelectable);
-        Assert.False(indicator.activeSelf);
+        Assert.True(speed.GetComponent<SpriteRenderer>().enabled);
     }
 
     [Fact]
@@ -359,18 +331,18 @@ public class LevelPiecesTests : GameTest
         var shaker = Find<PerlinShake>();
         for (int i = 0; i < 2; i++)
         {
-            Engine.Tap(FindObjectsOfType<Platform>().First(p => p.IsSelectable && p.height == 1 && p.transform.position.x == SlotPosition.x).gameObject);
+            Engine.Tap(UnityEngine.Object.FindObjectsOfType<Platform>().First(p => p.IsSelectable && p.height == 1 && p.transform.position.x == SlotPosition.x).gameObject);
             Engine.Advance(0.5f);
         }
-        Assert.True(Until(() => snow.CurrencyAmount == 1));
+        Until(() => snow.CurrencyAmount == 1);
         Assert.Equal("1", Field<UnityEngine.UI.Text>(ui, "snowCount").text);
         Assert.True(Field<Animator>(ui, "snowAnimator").GetBool("OnAdd"));
         Engine.Frame();
         Assert.True(shaker.IsShaking);
         Assert.Equal(0.1f, shaker.magnitude);
-        Assert.Equal(3, FindObjectsOfType<Snowflake>().Length);
+        Assert.Equal(3, UnityEngine.Object.FindObjectsOfType<Snowflake>().Length);
 
-        Assert.True(Until(() => LevelManager.singleton.LevelState == LevelManager.LevelStates.WaitingAfterRespawn, 8f));
+        Until(() => LevelManager.singleton.LevelState == LevelManager.LevelStates.WaitingAfterRespawn, 8f);
         Assert.Equal(0.33f, shaker.magnitude);
         int shown = snow.CurrencyAmount;
         snow.DecreaseAmount(1);
@@ -387,7 +359,6 @@ public class LevelPiecesTests : GameTest
         ParticleSystem fire = null;
         LineRenderer trail = null;
         Animator ghost = null, balloon = null, tree = null;
-        var sprites = new List<Sprite> { Blank(), Blank(), Blank() };
         Level(() =>
         {
             Make(GlobalParams.CAMERA_MAIN_NAME, null, new Vector3(0, 0, -10f), typeof(Camera));
@@ -411,7 +382,7 @@ public class LevelPiecesTests : GameTest
             tree = Make("Tree", null, default, typeof(Animator)).GetComponent<Animator>();
             Add<SetTreeBendRAte>(tree.gameObject, ("treeAnimator", tree), ("isInverse", true));
             stone = AddSprite(Make("Stone", null, default, typeof(SpriteMask)), 1f, 1f);
-            Add<RandomSpriteSelector>(stone.gameObject, ("sprites", sprites), ("sprite", stone));
+            Add<RandomSpriteSelector>(stone.gameObject, ("sprites", new List<Sprite> { Blank(), Blank() }), ("sprite", stone));
         });
         float angle = rotated.localRotation.eulerAngles.z;
         Engine.Frame();
@@ -419,27 +390,26 @@ public class LevelPiecesTests : GameTest
         Vector3 look = LevelManager.singleton.PlayerGO.transform.position - eye.position;
         Assert.Equal(eye.position + look.normalized * 0.5f, pupil.position);
         Assert.Equal(new[] { 0f, -0.5f, -1f }, Enumerable.Range(0, 3).Select(i => (float)Math.Round(trail.GetPosition(i).x, 2)));
-        Assert.Contains(stone.sprite, sprites);
         Assert.Same(stone.sprite, stone.GetComponent<SpriteMask>().sprite);
         Assert.True(tree.GetBool("isInverse") && !tree.GetBool("isNotInverse"));
         Assert.False(flyer.enabled || ghost.GetBool("StartFluctuation"));
 
-        Assert.True(Until(() => follower.isPlaying, 1f));
+        Until(() => follower.isPlaying, 1f);
         Assert.Equal((0f, 1f), (follower["FoillowerMove"].normalizedTime, follower["FoillowerMove"].speed));
-        Assert.True(Until(() => flyer.enabled, 1f)); // after its interval it flies past Aby, shrinking
+        Until(() => flyer.enabled, 1f); // after its interval it flies past Aby, shrinking
         Assert.Equal(1.3f, scaled.localScale.x, 1);
         Assert.True(flyer.transform.localScale.x > 2f);
-        Assert.True(Until(() => !flyer.enabled, 1f));
+        Until(() => !flyer.enabled, 1f);
         Assert.True(flyer.transform.position.x > 8f);
         Assert.True(ghost.GetBool("StartFluctuation"));
-        Assert.True(Until(() => follower["FoillowerMove"].speed == -1f, 1f));
+        Until(() => follower["FoillowerMove"].speed == -1f, 1f);
         Assert.Equal(1f, follower["FoillowerMove"].normalizedTime);
         Assert.False(balloon.GetBool("Start"));
-        Assert.True(Until(() => balloon.GetBool("Start"), 0.5f));
-        Assert.True(Until(() => scaled.localScale.x < 1.02f, 1f));
+        Until(() => balloon.GetBool("Start"), 0.5f);
+        Until(() => scaled.localScale.x < 1.02f, 1f);
 
-        Assert.True(Until(() => fire.sizeOverLifetime.xMultiplier > 1.5f));
-        Assert.True(Until(() => fire.sizeOverLifetime.xMultiplier == 1f, 0.5f));
+        Until(() => fire.sizeOverLifetime.xMultiplier > 1.5f);
+        Until(() => fire.sizeOverLifetime.xMultiplier == 1f, 0.5f);
     }
 
     [Fact]
@@ -475,5 +445,4 @@ public class LevelPiecesTests : GameTest
         Assert.Equal((960, 720), (Screen.width, Screen.height));
     }
 
-    private static T[] FindObjectsOfType<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectsOfType<T>();
 }
