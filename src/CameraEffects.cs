@@ -38,9 +38,7 @@ public class CameraEffects : MonoBehaviour
 
     private void Unsubscribe()
     {
-        // The level manager may be destroyed first when the scene unloads.
-        if (LevelManager.singleton != null)
-            LevelManager.singleton.OnPlayerDie -= OnPLayerDieHandler;
+        LevelManager.singleton.OnPlayerDie -= OnPLayerDieHandler;
         collectableController.OnCurrencyAdded -= OnCurrencyAddedHandler;
     }
 

@@ -55,8 +55,7 @@ public class ElementSetPlacerUI : MonoBehaviour {
         if (isInited) {
             elementPlacer.OnPlatformRemoved -= PlatformRemoveHandler;
             elementPlacer.OnPlatformListChanged -= OnPlatformListChangedHandler;
-            if (LevelManager.singleton != null)
-                LevelManager.singleton.OnNewStartSet -= OnRespawnHandler;
+            LevelManager.singleton.OnNewStartSet -= OnRespawnHandler;
         }
         PlacementOccupationChecker.OnFinishDetected -= OnFinishDetectedHandler;
         PlacementOccupationChecker.OnObstacleInPlacementZoneDetected -= OnBlockedHandler;

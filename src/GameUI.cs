@@ -98,8 +98,6 @@ public class GameUI : BaseUI {
     /// </summary>
     private void OnDisable()
     {
-        if (LevelManager.singleton == null)
-            return;
         LevelManager.singleton.OnLevelFinish -= OnLevelFinishHandler;
         LevelManager.singleton.OnLevelLost -= OnLevelLostHandler;
     }
