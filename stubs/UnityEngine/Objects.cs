@@ -87,7 +87,7 @@ namespace UnityEngine
                 }
                 foreach (Component c in go.components)
                 {
-                    if (c is T t && !c.destroyed && (!(c is Behaviour b) || b.enabled))
+                    if (c is T t && !c.destroyed)
                     {
                         found.Add(t);
                     }
