@@ -1,5 +1,5 @@
 // Stand-in for Unity Standard Assets' CrossPlatformInputManager: virtual buttons by name.
-// A press stays "down" for GetButtonDown until read once; likewise a release for GetButtonUp.
+// A press stays "down" for GetButtonDown until read once.
 using System.Collections.Generic;
 
 namespace UnityStandardAssets.CrossPlatformInput
@@ -10,7 +10,6 @@ namespace UnityStandardAssets.CrossPlatformInput
         {
             public bool pressed;
             public bool downPending;
-            public bool upPending;
         }
 
         private static readonly object sync = new object();
@@ -36,7 +35,6 @@ namespace UnityStandardAssets.CrossPlatformInput
                 if (!button.pressed)
                     return;
                 button.pressed = false;
-                button.upPending = true;
             }
         }
 
@@ -50,29 +48,6 @@ namespace UnityStandardAssets.CrossPlatformInput
                     return false;
                 button.downPending = false;
                 return true;
-            }
-        }
-
-        /// <summary>True once after each release; reading it consumes it.</summary>
-        public static bool GetButtonUp(string name)
-        {
-            lock (sync)
-            {
-                VirtualButton button;
-                if (!buttons.TryGetValue(name, out button) || !button.upPending)
-                    return false;
-                button.upPending = false;
-                return true;
-            }
-        }
-
-        /// <summary>True while the button is held.</summary>
-        public static bool GetButton(string name)
-        {
-            lock (sync)
-            {
-                VirtualButton button;
-                return buttons.TryGetValue(name, out button) && button.pressed;
             }
         }
 

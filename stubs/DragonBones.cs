@@ -4,44 +4,17 @@ namespace DragonBones
 {
     public enum AnimationFadeOutMode
     {
-        None,
-        SameLayer,
-        SameGroup,
-        SameLayerAndGroup,
-        All
-    }
-
-    public class AnimationState
-    {
-        public string name;
-        public float fadeInTime;
-        public int playTimes;
-        public int layer;
-        public string group;
-        public AnimationFadeOutMode fadeOutMode;
+        SameLayerAndGroup
     }
 
     public class Animation
     {
         public string lastAnimationName { get; private set; }
-        public AnimationState lastAnimationState { get; private set; }
 
-        /// <summary>Makes the named animation the last one. Returns null for an empty name.</summary>
-        public AnimationState FadeIn(string animationName, float fadeInTime = -1f, int playTimes = -1, int layer = 0, string group = null, AnimationFadeOutMode fadeOutMode = AnimationFadeOutMode.SameLayerAndGroup)
+        /// <summary>Makes the named animation the last one.</summary>
+        public void FadeIn(string animationName, float fadeInTime, int playTimes, int layer, string group, AnimationFadeOutMode fadeOutMode)
         {
-            if (string.IsNullOrEmpty(animationName))
-                return null;
             lastAnimationName = animationName;
-            lastAnimationState = new AnimationState
-            {
-                name = animationName,
-                fadeInTime = fadeInTime,
-                playTimes = playTimes,
-                layer = layer,
-                group = group,
-                fadeOutMode = fadeOutMode
-            };
-            return lastAnimationState;
         }
     }
 

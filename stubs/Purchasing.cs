@@ -28,8 +28,6 @@ namespace UnityEngine.Purchasing.Security
     public interface IPurchaseReceipt
     {
         string productID { get; }
-        string transactionID { get; }
-        DateTime purchaseDate { get; }
     }
 
     public class IAPSecurityException : Exception
@@ -66,8 +64,6 @@ namespace UnityEngine.Purchasing.Security
         private class Receipt : IPurchaseReceipt
         {
             public string productID { get; set; }
-            public string transactionID { get; set; }
-            public DateTime purchaseDate { get; set; }
         }
 
         private static readonly object sync = new object();
@@ -100,12 +96,7 @@ namespace UnityEngine.Purchasing.Security
             var result = new IPurchaseReceipt[productIds.Length];
             for (int i = 0; i < productIds.Length; i++)
             {
-                result[i] = new Receipt
-                {
-                    productID = productIds[i],
-                    transactionID = "test-" + i,
-                    purchaseDate = DateTime.UtcNow
-                };
+                result[i] = new Receipt { productID = productIds[i] };
             }
             return result;
         }
