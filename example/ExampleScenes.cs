@@ -208,7 +208,7 @@ public static class ExampleScenes
             ("m_Anim", bones));
         Set(manager, ("playerGO", aby));
 
-        foreach (var (name, x, width) in new[] { ("Start Ground", -1.5f, 9f), ("Finish Ground", 29f, 10f) })
+        foreach (var (name, x, width) in new[] { ("Start Ground", -1.5f, 9f), ("Finish Ground", 27f, 14f) })
         {
             var ground = Make(name, null, new Vector3(x, -0.75f));
             ground.layer = GroundLayer;
