@@ -227,9 +227,8 @@ public class AudioMatchController : MonoBehaviour
             // filters out brief contact flickers.
             if (notGroundedTime >= groundTreshhold && walkClip.Count > 0)
             {
-                // The int upper bound is exclusive, so with this minus one the last clip is never
-                // chosen; with one clip, index 0 is always picked.
-                shortEffectsAudioSource.PlayOneShot(walkClip[Random.Range(0, walkClip.Count - 1)]);
+                // The int upper bound is exclusive, so any clip in the list can be picked.
+                shortEffectsAudioSource.PlayOneShot(walkClip[Random.Range(0, walkClip.Count)]);
             }
             notGroundedTime = 0;
         }

@@ -106,6 +106,26 @@ public class AudioAnalyticsTutorialTests : GameTest
     }
 
     [Fact]
+    public void EachLandingClipCanPlay()
+    {
+        Load("Level 2");
+        Engine.Advance(0.6f);
+        var sounds = Find<AudioMatchController>();
+        Set(sounds, ("walkClip", new List<AudioClip> { new AudioClip("step"), new AudioClip("hop") }));
+        var aby = LevelManager.singleton.PlayerGO.GetComponent<UnityStandardAssets._2D.PlatformerCharacter2D>();
+        for (int i = 0; i < 8; i++)
+        {
+            TapSlot(1);
+            Until(() => aby.m_Grounded);
+            aby.CrispJump();
+            Engine.Advance(0.3f);
+        }
+        var landings = Field<AudioSource>(sounds, "shortEffectsAudioSource").PlayedOneShots.Select(c => c.name);
+        Assert.Contains("step", landings);
+        Assert.Contains("hop", landings);
+    }
+
+    [Fact]
     public void AnalyticsFollowEachLoadedLevelAndSendItsEventsWithTheSceneName()
     {
         Load("FirstScene");
