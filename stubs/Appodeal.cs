@@ -172,6 +172,7 @@ namespace AppodealAds.Unity.Api
             return false;
         }
 
+        /// <summary>Nothing pauses while the app is away, so there is nothing to resume.</summary>
         public static void onResume()
         {
         }

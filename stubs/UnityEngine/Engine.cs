@@ -25,7 +25,6 @@ namespace StandIn
         {
             public string name;
             public bool isLoaded = true;
-            public int handle;
         }
 
         private class Invocation
@@ -44,7 +43,7 @@ namespace StandIn
         internal static readonly List<SceneRecord> scenes = new List<SceneRecord>();
         internal static SceneRecord activeScene;
         internal static SceneRecord buildingScene;
-        internal static readonly SceneRecord dontDestroyOnLoad = new SceneRecord { name = "DontDestroyOnLoad", handle = -1 };
+        internal static readonly SceneRecord dontDestroyOnLoad = new SceneRecord { name = "DontDestroyOnLoad" };
         private static int building;
         internal static bool inFixedStep;
         private static readonly HashSet<KeyCode> pendingKeys = new HashSet<KeyCode>();
@@ -635,8 +634,6 @@ namespace StandIn
             invocations.Add(new Invocation { owner = owner, method = method, at = Time.time + delay });
         }
 
-        internal static void CancelInvoke(MonoBehaviour owner) => invocations.RemoveAll(i => i.owner == owner);
-
         private static void RunInvocations()
         {
             foreach (Invocation call in invocations.Where(i => Time.time >= i.at - 1e-5f).ToList())
@@ -674,11 +671,9 @@ namespace UnityEngine
         public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup => unscaledTime;
         public static float timeSinceLevelLoad => time - levelLoadTime;
-        public static int frameCount { get; private set; }
 
         internal static void BeginFrame()
         {
-            frameCount++;
             unscaledDeltaTime = frameDuration;
             frameDelta = frameDuration * scale;
             time += frameDelta;
@@ -692,16 +687,13 @@ namespace UnityEngine
             scale = 1f;
             frameDelta = unscaledDeltaTime = time = unscaledTime = fixedTime = levelLoadTime = 0f;
             fixedDeltaTime = 0.02f;
-            frameCount = 0;
         }
     }
 
     public static class Input
     {
         public static bool anyKey => Engine.anyKey;
-        public static bool anyKeyDown => Engine.anyKey;
         public static bool GetKeyDown(KeyCode key) => Engine.keysDown.Contains(key);
-        public static bool GetKey(KeyCode key) => Engine.keysDown.Contains(key);
     }
 
     public static class Screen
@@ -781,7 +773,6 @@ namespace UnityEngine
 
         public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out int value) ? value : defaultValue;
         public static void SetInt(string key, int value) => Values[key] = value;
-        public static bool HasKey(string key) => Values.ContainsKey(key);
         public static void Save() => File.WriteAllLines(FilePath, Values.Select(p => p.Key + "=" + p.Value));
 
         /// <summary>Unity flushes prefs when the player quits; the host calls this at its end.</summary>

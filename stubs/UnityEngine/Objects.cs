@@ -156,8 +156,6 @@ namespace UnityEngine
             }
         }
 
-        public bool CompareTag(string tag) => this.tag == tag;
-
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
         public Component AddComponent(Type type)
@@ -234,7 +232,6 @@ namespace UnityEngine
             set { gameObject.name = value; }
         }
 
-        public bool CompareTag(string tag) => gameObject.tag == tag;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public Component GetComponent(Type type) => gameObject.GetComponent(type);
         public T[] GetComponents<T>() => gameObject.GetComponents<T>();
@@ -281,8 +278,6 @@ namespace UnityEngine
         public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutines(this, routine);
         public void StopAllCoroutines() => Engine.StopCoroutines(this, null);
         public void Invoke(string methodName, float time) => Engine.Invoke(this, methodName, time);
-        public void CancelInvoke() => Engine.CancelInvoke(this);
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class Transform : Component, IEnumerable
@@ -404,18 +399,12 @@ namespace UnityEngine
             }
         }
 
-        public int GetSiblingIndex() => parentTransform == null ? 0 : parentTransform.children.IndexOf(this);
-
         public Transform Find(string childName) => children.FirstOrDefault(c => c.name == childName);
 
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
     }
 
-    public class RectTransform : Transform
-    {
-        public Vector2 sizeDelta;
-        public Vector2 anchoredPosition;
-    }
+    public class RectTransform : Transform { }
 
     public sealed class Coroutine
     {
@@ -441,8 +430,6 @@ namespace UnityEngine
     }
 
     public class WaitForFixedUpdate : YieldInstruction { }
-
-    public class WaitForEndOfFrame : YieldInstruction { }
 
     /// <summary>
     /// Instantiate: clones the whole hierarchy; new components of the same types get their public

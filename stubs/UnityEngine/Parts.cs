@@ -26,7 +26,6 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public bool enabled = true;
-        public int sortingOrder;
         public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
     }
 
@@ -36,7 +35,6 @@ namespace UnityEngine
         public Color color = Color.white;
         public SpriteDrawMode drawMode = SpriteDrawMode.Simple;
         public Vector2 size = Vector2.one;
-        public bool flipX;
 
         public override Bounds bounds
         {
@@ -112,7 +110,6 @@ namespace UnityEngine
         public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && v is bool b && b;
         public void SetFloat(string name, float value) => parameters[name] = value;
         public float GetFloat(string name) => parameters.TryGetValue(name, out object v) && v is float f ? f : 0f;
-        public void SetInteger(string name, int value) => parameters[name] = value;
         public void Play(string stateName) => state = stateName;
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { state = state };
     }

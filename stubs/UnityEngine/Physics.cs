@@ -71,18 +71,9 @@ namespace UnityEngine
     {
         public Vector2 velocity;
         public float gravityScale = 1f;
-        public float mass = 1f;
-        public float angularVelocity;
         public bool simulated = true;
-        public bool freezeRotation;
         public RigidbodyType2D bodyType = RigidbodyType2D.Dynamic;
         internal Vector2? pendingMove;
-
-        public bool isKinematic
-        {
-            get { return bodyType != RigidbodyType2D.Dynamic; }
-            set { bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
-        }
 
         public Vector2 position
         {
@@ -92,7 +83,7 @@ namespace UnityEngine
 
         public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
         {
-            velocity += mode == ForceMode2D.Impulse ? force / mass : force / mass * Time.fixedDeltaTime;
+            velocity += mode == ForceMode2D.Impulse ? force : force * Time.fixedDeltaTime;
         }
 
         /// <summary>Applied at the next physics step.</summary>

@@ -45,8 +45,6 @@ namespace UnityEngine.SceneManagement
         public string name => record?.name;
         public string path => record == null ? "" : "Assets/Scenes/" + record.name + ".unity";
         public bool isLoaded => record != null && record.isLoaded;
-        public bool IsValid() => record != null;
-        public int handle => record?.handle ?? 0;
     }
 
     public static class SceneManager
@@ -54,7 +52,6 @@ namespace UnityEngine.SceneManagement
         private const float asyncStep = 0.15f;
         private static readonly List<(string name, LoadSceneMode mode)> pendingLoads = new List<(string, LoadSceneMode)>();
         private static readonly List<AsyncOperation> operations = new List<AsyncOperation>();
-        private static int nextHandle = 1;
 
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
         public static event Action<Scene> sceneUnloaded;
@@ -137,7 +134,7 @@ namespace UnityEngine.SceneManagement
                     sceneUnloaded?.Invoke(new Scene { record = old });
                 }
             }
-            var record = new Engine.SceneRecord { name = name, handle = nextHandle++ };
+            var record = new Engine.SceneRecord { name = name };
             Engine.scenes.Add(record);
             if (mode == LoadSceneMode.Single || Engine.activeScene == null)
             {
