@@ -27,7 +27,6 @@ public class AdsTests : GameTest
 
     private static int Count(string text) => Engine.Printed.Count(line => line.Contains(text));
 
-    private static bool Shown(string panel) => GameObject.Find(panel) != null;
 
     /// <summary>Dies until the lives run out; a press on the jump button skips each respawn wait.</summary>
     private static void LoseLevel()

@@ -17,21 +17,6 @@ public class AudioAnalyticsTutorialTests : GameTest
         return value;
     }
 
-    private static void TapSlot(int height)
-    {
-        Engine.Tap(UnityEngine.Object.FindObjectsOfType<Platform>().First(p => p.IsSelectable && p.height == height && p.transform.position.x == SlotPosition.x).gameObject);
-        Engine.Advance(0.2f);
-    }
-
-    private static void Until(Func<bool> condition, float seconds = 8f)
-    {
-        for (int i = 0; i < seconds * 60 && !condition(); i++)
-        {
-            Engine.Frame();
-        }
-        Assert.True(condition());
-    }
-
     [Fact]
     public void TheMusicAndEffectsSwitchesSetTheMixerAndAreRememberedAcrossARestart()
     {

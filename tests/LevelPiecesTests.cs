@@ -64,15 +64,6 @@ public class LevelPiecesTests : GameTest
         Engine.Advance(0.05f);
     }
 
-    private static void Until(Func<bool> condition, float seconds = 5f)
-    {
-        for (int i = 0; i < seconds * 60 && !condition(); i++)
-        {
-            Engine.Frame();
-        }
-        Assert.True(condition());
-    }
-
     private static bool AnimBool(string name) => Field<bool>(Find<BoneAnimation>(), name);
 
     [Fact]

@@ -18,7 +18,6 @@ public class LevelPlayTests : GameTest
     private static GameObject Head(int height) => Set.GetList(height).Peek();
     private static string Animation => Field<DragonBones.Animation>(Find<BoneAnimation>(), "dragonAnimation").lastAnimationName;
     private static int Lives => Field<int>(Find<LifeController>(), "curLifes");
-    private static bool Shown(string panel) => GameObject.Find(panel) != null;
 
     /// <summary>The level as a player reaches it: the first scene, then the level through the loader.</summary>
     private static void Play(string level)
@@ -30,14 +29,6 @@ public class LevelPlayTests : GameTest
         Assert.True(Level.IsLevelStart);
     }
 
-    /// <summary>Taps the platform shown in the slot of that height, then lets the slot show the next one.</summary>
-    private static GameObject TapSlot(int height)
-    {
-        GameObject platform = Head(height);
-        Engine.Tap(platform);
-        Engine.Advance(0.15f);
-        return platform;
-    }
 
     private static void Kill()
     {

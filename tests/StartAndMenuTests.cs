@@ -14,15 +14,7 @@ public class StartAndMenuTests : GameTest
 
     private static ProgressManager Progress => Find<ProgressManager>();
 
-    /// <summary>Runs frames until that scene is the active one (at most ten seconds).</summary>
-    private static void WaitFor(string scene)
-    {
-        for (int i = 0; i < 600 && ActiveScene != scene; i++)
-        {
-            Engine.Frame();
-        }
-        Assert.Equal(scene, ActiveScene);
-    }
+    private static void WaitFor(string scene) => Until(() => ActiveScene == scene, 10f);
 
     /// <summary>A fresh launch that plays Level 2 to its finish with that many snowflakes picked up.</summary>
     private static void FinishLevel2(int snowflakes)
