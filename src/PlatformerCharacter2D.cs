@@ -26,7 +26,6 @@ namespace UnityStandardAssets._2D
         private Rigidbody2D m_Rigidbody2D;
         private bool m_IsIdle;
         private bool m_IsDead;
-        private bool m_IsFrozen;
         private bool m_InFallZone;
         private float m_GravityScale;
 
@@ -80,7 +79,7 @@ namespace UnityStandardAssets._2D
             }
             SetGrounded(grounded);
 
-            if (m_IsFrozen) {
+            if (m_IsDead) {
                 Body.velocity = Vector2.zero;
             }
             SetAnimFloat("vSpeed", Body.velocity.y);
@@ -120,16 +119,14 @@ namespace UnityStandardAssets._2D
 
         public void InvokeDeath()
         {
-            m_IsDead = true;
-            UpdateFreeze();
+            SetDead(true);
             UpdateFallPose();
         }
 
         public void Respawn()
         {
-            m_IsDead = false;
+            SetDead(false);
             m_InFallZone = false;
-            UpdateFreeze();
             Body.velocity = Vector2.zero;
             SetSlipState(false);
             SetGlueState(false);
@@ -148,7 +145,7 @@ namespace UnityStandardAssets._2D
 
         public void SpeedUpCharacter(float speed)
         {
-            if (m_IsFrozen) {
+            if (m_IsDead) {
                 return;
             }
             Body.velocity = new Vector2(speed, Body.velocity.y);
@@ -159,7 +156,7 @@ namespace UnityStandardAssets._2D
         /// </summary>
         public void SimplyMove(float distance)
         {
-            if (m_IsFrozen) {
+            if (m_IsDead) {
                 return;
             }
             transform.position += new Vector3(distance, 0f, 0f);
@@ -180,7 +177,7 @@ namespace UnityStandardAssets._2D
 
         public void AddVerticalVelocity(float velocity)
         {
-            if (m_IsFrozen) {
+            if (m_IsDead) {
                 return;
             }
             Body.velocity = new Vector2(Body.velocity.x, Body.velocity.y + velocity);
@@ -192,7 +189,7 @@ namespace UnityStandardAssets._2D
         /// </summary>
         public void AddUpForce(float force, bool isFallZone)
         {
-            if (m_IsFrozen) {
+            if (m_IsDead) {
                 return;
             }
             Body.AddForce(Vector2.up * force);
@@ -220,17 +217,16 @@ namespace UnityStandardAssets._2D
         }
 
         // Dead, the body neither falls nor moves; its own gravity scale comes back after.
-        private void UpdateFreeze()
+        private void SetDead(bool isDead)
         {
-            bool frozen = m_IsDead;
-            if (frozen && !m_IsFrozen) {
+            if (isDead && !m_IsDead) {
                 m_GravityScale = Body.gravityScale;
                 Body.gravityScale = 0f;
-            } else if (!frozen && m_IsFrozen) {
+            } else if (!isDead && m_IsDead) {
                 Body.gravityScale = m_GravityScale;
             }
-            m_IsFrozen = frozen;
-            if (frozen) {
+            m_IsDead = isDead;
+            if (isDead) {
                 Body.velocity = Vector2.zero;
             }
         }
