@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// A pickup that the player's touch turns on once while it is shown; DisableSpeedChange ends it
-/// and EnableVisibility shows it again for the next pass.
+/// and EnableVisibility shows it again for the next pass. A respawn does both.
 /// </summary>
 [RequireComponent(typeof(Collider2D))]
 public abstract class BaseBoost : MonoBehaviour
@@ -20,6 +20,20 @@ public abstract class BaseBoost : MonoBehaviour
         if (boostSprite == null) {
             boostSprite = GetComponent<SpriteRenderer>();
         }
+        LevelManager.singleton.OnPlayerRespawn += OnPlayerRespawnHandler;
+    }
+
+    protected void OnDestroy()
+    {
+        if (LevelManager.singleton != null) {
+            LevelManager.singleton.OnPlayerRespawn -= OnPlayerRespawnHandler;
+        }
+    }
+
+    private void OnPlayerRespawnHandler()
+    {
+        DisableSpeedChange();
+        EnableVisibility();
     }
 
     protected void OnTriggerEnter2D(Collider2D collision)

@@ -145,7 +145,7 @@ namespace UnityStandardAssets._2D
 
         public void SpeedUpCharacter(float speed)
         {
-            if (m_IsDead) {
+            if (m_IsDead || m_IsIdle) {
                 return;
             }
             Body.velocity = new Vector2(speed, Body.velocity.y);

@@ -172,6 +172,13 @@ public class LevelPiecesTests : GameTest
         Assert.Equal(4f, Aby.Velocity);
         Assert.True(AnimBool("slip"));
         Assert.Equal("Slip", Find<DragonBones.UnityArmatureComponent>().armature.animation.lastAnimationName);
+        LevelManager.singleton.PlayerDeathHandler(true); // during the respawn wait Aby stands on the ice
+        float x = Aby.transform.position.x;
+        Engine.Advance(1f);
+        Assert.Equal((0f, x), (Aby.Velocity, Aby.transform.position.x));
+        LevelManager.singleton.InterruptDelayedRespawn();
+        Engine.Advance(0.1f);
+        Assert.Equal(4f, Aby.Velocity);
         Until(() => Aby.Velocity == 0f);
         Assert.True(Aby.transform.position.x >= ice.transform.position.x + 0.5f);
         Assert.True(AnimBool("slip"));
@@ -261,13 +268,13 @@ public class LevelPiecesTests : GameTest
     }
 
     [Fact]
-    public void BoostsMultiplyTheSpeedOrBlockASlotUntilTheyEndAndShowAgain()
+    public void BoostsMultiplyTheSpeedOrBlockASlotUntilARespawnEndsThemAndShowsThemAgain()
     {
         Load("Level 2");
         Engine.Advance(0.6f);
         var indicator = Make("Block Indicator");
         indicator.SetActive(false);
-        var blocker = Add<BlockerBoost>(Piece("Blocker", 1.5f, 0f, 0.5f, 1f), ("blockIndicator", indicator));
+        Add<BlockerBoost>(Piece("Blocker", 1.5f, 0f, 0.5f, 1f), ("blockIndicator", indicator));
         var speed = Piece("Speed Up", 3f, 0f, 0.5f, 1f);
         AddSprite(speed, 0.5f, 0.5f);
         var boost = Add<SpeedBoosts>(speed, ("speedfactor", 2f));
@@ -278,18 +285,21 @@ public class LevelPiecesTests : GameTest
         Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<Platform>().Count(p => p.IsSelectable && p.transform.position.x == SlotPosition.x));
         Engine.Tap(blocked.gameObject);
         Assert.Equal(SlotPosition.x, blocked.transform.position.x);
-        blocker.DisableSpeedChange();
-        Assert.True(blocked.IsSelectable);
-        Assert.False(indicator.activeSelf);
-
         Until(() => LevelManager.singleton.LevelSpeed == 5f);
         Assert.False(speed.GetComponent<SpriteRenderer>().enabled);
+
+        Aby.transform.position = GameObject.Find("Kill Zone").transform.position; // a death before any checkpoint
+        Until(() => LevelManager.singleton.CheckForRespawnWait());
+        Assert.Equal(2.5f, LevelManager.singleton.LevelSpeed);
+        Assert.True(blocked.IsSelectable);
+        Assert.False(indicator.activeSelf);
+        Assert.True(speed.GetComponent<SpriteRenderer>().enabled);
+        Until(() => indicator.activeSelf && LevelManager.singleton.LevelSpeed == 5f, 10f);
+
         LevelManager.singleton.LevelSpeed += 1f;
         boost.DisableSpeedChange();
         boost.DisableSpeedChange();
         Assert.Equal(3f, LevelManager.singleton.LevelSpeed);
-        boost.EnableVisibility();
-        Assert.True(speed.GetComponent<SpriteRenderer>().enabled);
     }
 
     [Fact]
