@@ -13,6 +13,7 @@ public static class Program
 {
     private const float CommandTime = 0.1f;
     private static readonly string[] Screens = { "Consent Prompt", "Tap A Platform", "Pause Panel", "Win Panel", "Lose Panel" };
+    private static readonly string[] FullScreenPanels = { "Pause Panel", "Win Panel", "Lose Panel" };
 
     public static void Main()
     {
@@ -64,6 +65,13 @@ public static class Program
                 if (target == null)
                 {
                     Console.WriteLine("error: nothing named '" + argument + "' is on screen");
+                    return;
+                }
+                // An open full-screen panel covers the world: only what lies inside it takes the tap.
+                GameObject panel = FullScreenPanels.Select(GameObject.Find).FirstOrDefault(go => go != null);
+                if (panel != null && !panel.GetComponentsInChildren<Transform>().Contains(target.transform))
+                {
+                    Console.WriteLine("error: covered by " + panel.name);
                     return;
                 }
                 Engine.Tap(target);
@@ -127,7 +135,7 @@ public static class Program
             ?? throw new ArgumentException("no type " + typeName);
         int argCount = value == null ? 0 : 1;
         MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
-            .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == argCount)
+            .FirstOrDefault(m => m.Name == methodName && !m.IsSpecialName && m.GetParameters().Length == argCount)
             ?? throw new ArgumentException("no public " + typeName + "." + methodName + " taking " + argCount + " argument(s)");
         object target = null;
         if (!method.IsStatic)
