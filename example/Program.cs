@@ -12,8 +12,8 @@ using Object = UnityEngine.Object;
 public static class Program
 {
     private const float CommandTime = 0.1f;
-    private static readonly string[] Screens = { "Consent Prompt", "Tap A Platform", "Pause Panel", "Win Panel", "Lose Panel" };
     private static readonly string[] FullScreenPanels = { "Pause Panel", "Win Panel", "Lose Panel" };
+    private static readonly string[] Screens = new[] { "Consent Prompt", "Tap A Platform" }.Concat(FullScreenPanels).ToArray();
 
     public static void Main()
     {
