@@ -4,7 +4,7 @@ public class BackgrReturner : MonoBehaviour {
 
 
 	public GameObject secondSpriteGO;
-    public static float sidePositionX;
+    public float sidePositionX;
     public bool duplicate = false;
 	private float spriteWidth;
     public float borderWidth = 0.175f;
@@ -25,7 +25,7 @@ public class BackgrReturner : MonoBehaviour {
 		// itself.
 		if (!duplicate) {
 
-            // Static, so the last original to start sets the wrap threshold shared by every layer.
+            // Each layer keeps its own wrap threshold; the twin gets a copy of it when it is cloned.
             sidePositionX = transform.position.x - spriteWidth;
             this.duplicate = true;
             this.secondSpriteGO = Object.Instantiate (transform.gameObject);

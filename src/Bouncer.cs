@@ -11,7 +11,11 @@ public class Bouncer : MonoBehaviour
     /// </summary>
     public static bool isRightOriented = true;
 
-    private static UnityStandardAssets._2D.PlatformerCharacter2D character;
+    #endregion
+
+    #region Fields
+
+    private UnityStandardAssets._2D.PlatformerCharacter2D character;
 
     #endregion
 
@@ -26,8 +30,8 @@ public class Bouncer : MonoBehaviour
     {
         if (character == null)
         {
-            // The character is looked up once and shared, and OnDestroy clears it so the next
-            // Awake searches again.
+            // Each bouncer looks the character up for itself, so destroying one leaves the others
+            // theirs.
             character = FindObjectOfType<UnityStandardAssets._2D.PlatformerCharacter2D>();
         }
     }

@@ -8,6 +8,8 @@ public class CameraEffects : MonoBehaviour
     [SerializeField]
     private CollectableController collectableController;
 
+    private bool isStarted;
+
     /// <summary>
     /// Missing references fall back to a component on this object and the collectable singleton.
     /// </summary>
@@ -23,6 +25,16 @@ public class CameraEffects : MonoBehaviour
         }
 
         Subscribe();
+        isStarted = true;
+    }
+
+    private void OnEnable()
+    {
+        // Start subscribes the first time; a later enable renews what OnDisable released.
+        if (isStarted)
+        {
+            Subscribe();
+        }
     }
 
     private void OnDisable()

@@ -65,6 +65,8 @@ public class CrackedPlatfrom : MonoBehaviour
 
     private void Reset()
     {
+        // A shake still pending from a landing before the reset is dropped too.
+        CancelInvoke("StartShake");
         animator.SetBool(ANIMATION_IS_SHAKING_VARIABLE_NAME, false);
     }
 

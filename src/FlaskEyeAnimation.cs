@@ -7,10 +7,10 @@ public class FlaskEyeAnimation : MonoBehaviour
     [SerializeField]
     private Transform Pupil;
     /// <summary>
-    /// The player reference is static, so every eye shares it, and Unity does not serialize it.
+    /// Set in the inspector, or found by its tag at Start; each eye keeps its own.
     /// </summary>
     [SerializeField]
-    private static GameObject player;
+    private GameObject player;
     [SerializeField]
     private Transform Eyeball;
     // Start is called before the first frame update
@@ -24,7 +24,7 @@ public class FlaskEyeAnimation : MonoBehaviour
 
     private void OnDestroy()
     {
-        // Destroying any one eye clears the shared reference for all the others.
+        // Destroying an eye clears only its own reference.
         if(player != null)
         {
             player = null;

@@ -20,8 +20,8 @@ public class IcePlatfroms : MonoBehaviour
     private float xDelta = 0.5f;
     #endregion
 
-    #region Static Fields
-    private static UnityStandardAssets._2D.PlatformerCharacter2D character;
+    #region Fields
+    private UnityStandardAssets._2D.PlatformerCharacter2D character;
     #endregion
 
 
@@ -84,9 +84,10 @@ public class IcePlatfroms : MonoBehaviour
     {
         if (!isLeft)
         {
-            // An exit counts only once the player is past pivot + xDelta (0.5). Leaving backwards
-            // or near the left edge keeps the effect armed.
-            if (collision.tag == GlobalParams.TAG_PLAYER && collision.transform.position.x >= transform.position.x + xDelta)
+            // Any exit right of the pivot, where the stay took effect, releases the state and the
+            // speed; only one past pivot + xDelta (0.5) disarms the surface. Leaving backwards or
+            // near the left edge keeps the effect armed.
+            if (collision.tag == GlobalParams.TAG_PLAYER && collision.transform.position.x >= transform.position.x)
             {
                 if (isSlippery)
                 {
@@ -100,7 +101,7 @@ public class IcePlatfroms : MonoBehaviour
                 }
                 
                 character.SpeedUpCharacter(startSpeed);
-                isLeft = true;
+                isLeft = collision.transform.position.x >= transform.position.x + xDelta;
             }
         }
     }

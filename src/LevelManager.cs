@@ -283,10 +283,11 @@ public class LevelManager : MonoBehaviour
     private void OnDestroy()
     {
         // Stops pending callbacks from touching a destroyed manager; clearing singleton lets the
-        // next scene's manager take its place.
+        // next scene's manager take its place, unless this is a duplicate that removed itself.
         StopAllCoroutines();
         LevelState = LevelStates.Normal;
-        singleton = null;
+        if (singleton == this)
+            singleton = null;
     }
 
 }

@@ -9,9 +9,9 @@ public class PropellerPlatform : MonoBehaviour
 
     #endregion
 
-    #region Static Fields
+    #region Fields
 
-    private static UnityStandardAssets._2D.PlatformerCharacter2D character;
+    private UnityStandardAssets._2D.PlatformerCharacter2D character;
 
     #endregion
 

@@ -70,17 +70,21 @@ public class RespawnManager : MonoBehaviour
 				lastRespawnPoint.transform.position - lastRespawnPoint.platformDeltaPos, lastRespawnPoint.height);
 		}
 		
-		// The player is raised 1.3 units per checkpoint height level, so height 2 gives +2.6.
+		// The player is raised 1.3 units per checkpoint height level, so height 2 gives +2.6; with
+		// no checkpoint reached yet, it goes back to the start position.
 		playerGO.transform.position =
-			startPosition + new Vector3(0f, Mathf.Abs(lastRespawnPoint.height) * 1.3f, 0f);
+			startPosition + new Vector3(0f, Mathf.Abs(lastRespawnPoint != null ? lastRespawnPoint.height : 0) * 1.3f, 0f);
 
 		followerGO.transform.position = followerStartPosition;
 	}
 
 	private void OnDisable()
 	{
-		levelManager.OnPlayerRespawn -= OnRespawnRequired;
-		_singleton = null;
+		// A duplicate that removed itself in Awake never subscribed and leaves the singleton alone.
+		if (levelManager != null)
+			levelManager.OnPlayerRespawn -= OnRespawnRequired;
+		if (_singleton == this)
+			_singleton = null;
 	}
 
 	public bool IsRespawnActivated()

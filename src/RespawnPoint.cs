@@ -39,6 +39,15 @@ public class RespawnPoint : MonoBehaviour
 	    levelManager.OnLevelStart += OnLevelStartHandler;
     }
     
+    private void OnEnable()
+    {
+        // Start subscribes the first time; a later enable renews what OnDisable released.
+        if (levelManager != null)
+        {
+            levelManager.OnLevelStart += OnLevelStartHandler;
+        }
+    }
+
     private void OnDisable()
     {
 	    levelManager.OnLevelStart -= OnLevelStartHandler;

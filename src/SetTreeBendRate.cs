@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class SetTreeBendRAte : MonoBehaviour
+public class SetTreeBendRate : MonoBehaviour
 {
     private string isInverseKey = "isInverse";
     private string isNotInverseKey = "isNotInverse";

@@ -9,10 +9,12 @@ public class TeleportFX : MonoBehaviour
     [SerializeField]
     private TeleportPlatform teleportPlatform;
 
+    private bool isStarted;
+
     private void Awake()
     {
-        // Hooked in Awake and released in OnDisable, so the platform events are tracked for the
-        // object's whole active life.
+        // Hooked in Awake and released in OnDisable; OnEnable hooks them again after a disable,
+        // so the platform events are tracked for the object's whole active life.
         teleportPlatform.OnTeleportEntered += OnTeleportEnteredHandler;
         teleportPlatform.OnTeleported += OnTeleportedHandler;
     }
@@ -26,6 +28,16 @@ public class TeleportFX : MonoBehaviour
         sol.enabled = false;
         sol = destination.sizeOverLifetime;
         sol.enabled = false;
+        isStarted = true;
+    }
+
+    private void OnEnable()
+    {
+        if (isStarted)
+        {
+            Awake();
+            LevelManager.singleton.OnPlayerRespawn += OnRespawn;
+        }
     }
 
     private void OnDisable()

@@ -10,14 +10,9 @@ public class TeleportPlatform : MonoBehaviour
 
     #endregion
 
-    #region Static Fields
-
-    private static UnityStandardAssets._2D.PlatformerCharacter2D character;
-
-    #endregion
-
     #region Fields
 
+    private UnityStandardAssets._2D.PlatformerCharacter2D character;
     private bool isActivated;
     public Action OnTeleported;
     public Action OnTeleportEntered;
@@ -89,10 +84,7 @@ public class TeleportPlatform : MonoBehaviour
 
     private void OnDestroy()
     {
-        // A platform that removed itself for lack of a destination leaves the shared character to
-        // the other teleports of the level.
-        if (destination != null)
-            character = null;
+        character = null;
     }
     #endregion
 }

@@ -7,6 +7,7 @@ using UnityStandardAssets._2D;
 using UnityStandardAssets.CrossPlatformInput;
 using Xunit;
 using static ExampleScenes;
+using Object = UnityEngine.Object;
 
 public class LevelPiecesTests : GameTest
 {
@@ -69,10 +70,11 @@ public class LevelPiecesTests : GameTest
     [Fact]
     public void TheTornadoShowsItsBouncersPushesToAlternateSidesAndReleasesTheCharacter()
     {
-        Bouncer b1 = null, b2 = null;
+        Bouncer b1 = null, b2 = null, spare = null;
         SpeedBoosts slow = null;
         Level(() =>
         {
+            spare = Piece("Spare Bouncer", 60f, 0, 0.2f, 1f).AddComponent<Bouncer>();
             var tornado = Piece("Tornado", 3f, 0.5f, 2.4f, 3f);
             b1 = Piece("Bouncer 1", 0.3f, 0, 0.2f, 1f, tornado.transform).AddComponent<Bouncer>();
             b2 = Piece("Bouncer 2", 0.9f, 0, 0.2f, 1f, tornado.transform).AddComponent<Bouncer>();
@@ -99,6 +101,10 @@ public class LevelPiecesTests : GameTest
             Engine.Frame();
             entered = entered == 0 && !Aby.m_CanJump ? Time.time : entered;
             shown = shown == 0 && b1.gameObject.activeSelf && b2.gameObject.activeSelf ? Time.time : shown;
+            if (shown > 0 && spare != null)
+            {
+                Object.Destroy(spare.gameObject); // the tornado's bouncers keep the character
+            }
             free = entered > 0 && free == 0 && Aby.m_CanJump ? Time.time : free;
             if (Aby.transform.position.x != x)
             {
@@ -165,8 +171,10 @@ public class LevelPiecesTests : GameTest
         Level(() =>
         {
             ice = Add<IcePlatfroms>(Surface("Ice", 6f), ("speed", 4f), ("isSlippery", true));
+            Surface("Spare Ice", 60f).AddComponent<IcePlatfroms>();
             Add<IcePlatfroms>(Surface("Glue", 30f), ("speed", -1f), ("isSlippery", false));
         });
+        Object.Destroy(GameObject.Find("Spare Ice")); // the other ice keeps the character
         JumpOnto(ice.gameObject);
         Engine.Advance(0.1f);
         Assert.Equal(4f, Aby.Velocity);
@@ -191,9 +199,11 @@ public class LevelPiecesTests : GameTest
         Assert.Equal(0f, Aby.Velocity);
         LevelManager.singleton.OnPlayerRespawn();
         LevelManager.singleton.SetOffset(10f);
-        JumpOnto(ice.gameObject);
-        Engine.Advance(0.1f);
-        Assert.Equal(4f, Aby.Velocity);
+        Until(() => Aby.Velocity == 4f, 20f); // walked in past its pivot
+        Jump(); // and off before its middle: the slip and the speed end there too
+        Assert.True(Aby.transform.position.x < ice.transform.position.x + 0.5f);
+        Engine.Advance(0.15f);
+        Assert.Equal((0f, false), (Aby.Velocity, AnimBool("slip")));
 
         JumpOnto(GameObject.Find("Glue"));
         Engine.Advance(0.1f);
@@ -205,7 +215,12 @@ public class LevelPiecesTests : GameTest
     public void APropellerStopsTheCharacterLiftsItAndEndsTheFallZoneOnLeaving()
     {
         GameObject propeller = null;
-        Level(() => propeller = Add<PropellerPlatform>(Piece("Propeller", 4f, 2f, 2f, 4f), ("deacceleration", 20f)).gameObject);
+        Level(() =>
+        {
+            propeller = Add<PropellerPlatform>(Piece("Propeller", 4f, 2f, 2f, 4f), ("deacceleration", 20f)).gameObject;
+            Piece("Spare Propeller", 60f, 2f, 2f, 4f).AddComponent<PropellerPlatform>();
+        });
+        Object.Destroy(GameObject.Find("Spare Propeller")); // the other propeller keeps the character
         Until(() => propeller.transform.position.x <= 2.2f);
         Jump();
         Until(() => Body.velocity.y == 0f, 1f);
@@ -228,7 +243,9 @@ public class LevelPiecesTests : GameTest
             fx = Add<TeleportFX>(Make("Teleport FX"), ("teleportPlatform", platform),
                 ("source", Make("In", teleport.transform).AddComponent<ParticleSystem>()), ("destination", Make("Out", teleport.transform).AddComponent<ParticleSystem>()));
             Surface("Lost Teleport", 20f).AddComponent<TeleportPlatform>();
+            Add<TeleportPlatform>(Surface("Spare Teleport", 60f), ("destination", teleport.transform));
         });
+        Object.Destroy(GameObject.Find("Spare Teleport")); // the other teleport keeps the character
         Assert.Null(GameObject.Find("Lost Teleport"));
         var source = Field<ParticleSystem>(fx, "source");
         var destination = Field<ParticleSystem>(fx, "destination");
@@ -366,6 +383,8 @@ public class LevelPiecesTests : GameTest
             eye = Make("Eyeball", null, new Vector3(4f, 3f)).transform;
             pupil = Make("Pupil", eye).transform;
             Add<FlaskEyeAnimation>(eye.gameObject, ("Pupil", pupil), ("Eyeball", eye), ("EyeRadius", 0.5f));
+            var spareEye = Make("Spare Eye");
+            Add<FlaskEyeAnimation>(spareEye, ("Pupil", Make("Spare Pupil", spareEye.transform).transform), ("Eyeball", spareEye.transform));
             flyer = AddSprite(Make("Flyer"), 1f, 1f);
             Add<FirstPlannRandomFlyer>(flyer.gameObject, ("picture", flyer), ("minTime", 1f), ("maxTime", 1f));
             scaled = Add<LoopScale>(Make("Pulse"), ("loopTime", 2f)).transform;
@@ -381,11 +400,12 @@ public class LevelPiecesTests : GameTest
             Add<Ghost>(ghost.gameObject, ("ghostAnimator", ghost), ("minTime", 1f), ("maxTime", 1f));
             balloon = Add<BallonAnimationStarter>(Make("Balloon", null, default, typeof(Animator)), ("startDelay", 2f)).GetComponent<Animator>();
             tree = Make("Tree", null, default, typeof(Animator)).GetComponent<Animator>();
-            Add<SetTreeBendRAte>(tree.gameObject, ("treeAnimator", tree), ("isInverse", true));
+            Add<SetTreeBendRate>(tree.gameObject, ("treeAnimator", tree), ("isInverse", true));
             stone = AddSprite(Make("Stone", null, default, typeof(SpriteMask)), 1f, 1f);
             Add<RandomSpriteSelector>(stone.gameObject, ("sprites", new List<Sprite> { Blank(), Blank() }), ("sprite", stone));
         });
         float angle = rotated.localRotation.eulerAngles.z;
+        Object.Destroy(GameObject.Find("Spare Eye")); // the other eye keeps following the player
         Engine.Frame();
         Assert.Equal(angle + 2f, rotated.localRotation.eulerAngles.z, 3);
         Vector3 look = LevelManager.singleton.PlayerGO.transform.position - eye.position;

@@ -169,7 +169,14 @@ public class LevelPlayTests : GameTest
         Engine.Advance(0.5f);
         Assert.Equal(finishX - 2.5f, finish.position.x, 1);
 
-        background.position = new Vector3(BackgrReturner.sidePositionX + 0.01f, 0f, 50f);
+        // A narrower layer elsewhere keeps its own wrap point and leaves this one's alone.
+        var layer = ExampleScenes.Make("Far Layer", null, new Vector3(5f, 0f, 60f));
+        ExampleScenes.AddSprite(layer, 10f, 5f);
+        layer.AddComponent<BackgrReturner>();
+        background.position = new Vector3(-10f, 0f, 50f);
+        Engine.Advance(0.1f);
+        Assert.True(background.position.x < twin.position.x);
+        background.position = new Vector3(background.GetComponent<BackgrReturner>().sidePositionX + 0.01f, 0f, 50f);
         Engine.Advance(0.1f);
         Assert.True(background.position.x > twin.position.x);
     }
@@ -335,6 +342,7 @@ public class LevelPlayTests : GameTest
     public void APressOfTheJumpButtonEndsAPendingRespawnWaitAndOnlyThen()
     {
         Load("Level 2");
+        GameObject.Find("Start Point").GetComponent<Collider2D>().enabled = false; // no checkpoint is reached
         Engine.Advance(0.6f);
         Assert.False(Level.InterruptDelayedRespawn());
         Assert.Equal(LevelManager.LevelStates.Normal, Level.LevelState);
@@ -347,6 +355,7 @@ public class LevelPlayTests : GameTest
         Assert.Equal(LevelManager.LevelStates.Normal, Level.LevelState);
         Assert.False(CrossPlatformInputManager.GetButtonDown("Jump"));
         Assert.False(Level.InterruptDelayedRespawn());
+        Assert.Equal(Vector3.zero, Aby.transform.position);
     }
 
     [Fact]

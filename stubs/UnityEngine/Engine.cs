@@ -634,6 +634,11 @@ namespace StandIn
             invocations.Add(new Invocation { owner = owner, method = method, at = Time.time + delay });
         }
 
+        internal static void CancelInvoke(MonoBehaviour owner, string method)
+        {
+            invocations.RemoveAll(i => i.owner == owner && i.method == method);
+        }
+
         private static void RunInvocations()
         {
             foreach (Invocation call in invocations.Where(i => Time.time >= i.at - 1e-5f).ToList())

@@ -278,6 +278,7 @@ namespace UnityEngine
         public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutines(this, routine);
         public void StopAllCoroutines() => Engine.StopCoroutines(this, null);
         public void Invoke(string methodName, float time) => Engine.Invoke(this, methodName, time);
+        public void CancelInvoke(string methodName) => Engine.CancelInvoke(this, methodName);
     }
 
     public class Transform : Component, IEnumerable
