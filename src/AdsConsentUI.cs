@@ -17,6 +17,9 @@ public class AdsConsentUI : MonoBehaviour
         if (!(SaveGame.Serializer is SaveGameBinarySerializer))
             SaveGame.Serializer = new SaveGameBinarySerializer();
         
+        // Found before the consent's own load, whose report may start the scene at once.
+        if(startScene == null)
+            startScene = FindObjectOfType<StartScene>();
 
         // A LoadHandler subscription is needed so a consent that was already given is acted on
         // after SaveGame reports a load.
@@ -29,9 +32,6 @@ public class AdsConsentUI : MonoBehaviour
             isConsent = SaveGame.Load<bool>(GlobalParams.SAVE_PARAMS_CONSENT, isConsent); 
 
         adsManager = AdsManager.singleton;
-
-        if(startScene == null)
-            startScene = FindObjectOfType<StartScene>();
     }
 
     void Start()
@@ -41,7 +41,9 @@ public class AdsConsentUI : MonoBehaviour
 
     private void LoadHandler(object loadedObj, string identifier, bool encode, string password, ISaveGameSerializer serializer, ISaveGameEncoder encoder, Encoding encoding, SaveGamePath path)
     {
-
+        // The consent's own load reports before Load returns, so its value is taken from the report.
+        if (identifier == GlobalParams.SAVE_PARAMS_CONSENT)
+            isConsent = (bool)loadedObj;
 
         LullDebug.Debug("Consent loaded:" + isConsent.ToString());
 

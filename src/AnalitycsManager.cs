@@ -16,12 +16,13 @@ public class AnalitycsManager : MonoBehaviour
         {
             manager = this;
         }
-        // Destroy(this) removes only the component and does not return, so the duplicate still
-        // runs DontDestroyOnLoad and subscribes to scene events.
+        // Destroy(this) removes only the component; the return keeps the duplicate from running
+        // DontDestroyOnLoad and subscribing to scene events.
         if (manager != this)
         {
             Debug.LogWarning("Only one Analytics manager allowed per scene!");
             Destroy(this);
+            return;
         }
         // Passing the component makes its whole GameObject persist across scene loads.
         DontDestroyOnLoad(this);
@@ -62,6 +63,9 @@ public class AnalitycsManager : MonoBehaviour
         // Every event sent after this carries the name of the most recently loaded scene,
         // including additive loads.
         sceneName = scene.name;
+        // Handlers from an earlier load are released first, so a load that is not paired with an
+        // unload, such as an additive one, does not add them twice.
+        UnSubscribeFromEvents(scene);
 
         if (collectableController == null)
         {
@@ -72,8 +76,6 @@ public class AnalitycsManager : MonoBehaviour
             tutorialController = GameObject.FindObjectOfType<TutorialLevelController>();
         }
 
-        // This subscribes on each scene load, so the handler is added again whenever a load is not
-        // paired with an unload.
         if (tutorialController != null)
         {
             tutorialController.OnStepEnabled += TutorialOnStepEnabledHandler;

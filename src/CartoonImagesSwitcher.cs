@@ -96,8 +96,9 @@ public class CartoonImagesSwitcher : MonoBehaviour
         {
             cg = curText.AddComponent<CanvasGroup>();
         }
-        StartCoroutine(CrossFadeAlpha(cg, 0, duration, true));
+        // Hidden first: the fade shows it again and hides it once it has faded out.
         curText.SetActive(false);
+        StartCoroutine(CrossFadeAlpha(cg, 0, duration, true));
     }
 
     private void FadeInFrame()
@@ -107,6 +108,8 @@ public class CartoonImagesSwitcher : MonoBehaviour
         {
             cg = curFrame.image.gameObject.AddComponent<CanvasGroup>();
         }
+        // Starts from transparent so each frame fades in from nothing.
+        cg.alpha = 0;
         StartCoroutine(CrossFadeAlpha(cg, 1, frameFadeDuration / 2f));
     }
 

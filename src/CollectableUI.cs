@@ -30,8 +30,8 @@ public class CollectableUI : MonoBehaviour {
         if (collectables != null)
         {
             collectables.OnCurrencyAdded -= OnCurrencyAddHandler;
+            collectables.OnCurrencyDecreased -= OnCurrencyDecreaseHandler;
         }
-        collectables.OnCurrencyDecreased -= OnCurrencyDecreaseHandler;
     }
 
     private void OnCurrencyDecreaseHandler(int amount)

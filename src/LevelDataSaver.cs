@@ -47,9 +47,9 @@ public class LevelDataSaver : MonoBehaviour
 		progressManager.UnlockLevel(LullAbySceneManager.CurrentSceneID + 1);
 		int attempts = progressManager.GetAttempts(LullAbySceneManager.CurrentSceneID) + 1;
 		// Rating is 0 to 3: one for full lives, one for at least half the currency, one for all of
-		// it. With 6 of 10 collected and full lives it is 2. A zero total divides to NaN or
-		// infinity, and the currency stars then depend on that result.
-		int rating = (lifeController.IsFullLifes() ? 1 : 0) + (((float)collectables.CurrencyAmount / (float)collectables.TotalCurrencyAmount >= 0.5f) ? 1 : 0) + (((float)collectables.CurrencyAmount / (float)collectables.TotalCurrencyAmount >= 1f) ? 1 : 0);
+		// it. With 6 of 10 collected and full lives it is 2. Compared without dividing, so a level
+		// with no currency gives both currency stars.
+		int rating = (lifeController.IsFullLifes() ? 1 : 0) + ((collectables.CurrencyAmount >= 0.5f * collectables.TotalCurrencyAmount) ? 1 : 0) + ((collectables.CurrencyAmount >= collectables.TotalCurrencyAmount) ? 1 : 0);
 		// Keeps the best currency count across runs rather than the latest one.
 		int num = ((progressManager.GetCurrencyAmount(LullAbySceneManager.CurrentSceneID) >= collectables.CurrencyAmount) ? progressManager.GetCurrencyAmount(LullAbySceneManager.CurrentSceneID) : collectables.CurrencyAmount);
 		progressManager.UpdateLevelBest(LullAbySceneManager.CurrentSceneID, isOpen: true, isCompleted: true, num, collectables.TotalCurrencyAmount, attempts, rating);

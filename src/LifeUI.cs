@@ -56,7 +56,7 @@ public class LifeUI : MonoBehaviour {
 	{
 		// One frame's delta is captured once and used as the fixed step for both phases. The icon
 		// stretches to 1.5 in height and then settles back to 1, using real time.
-		var delta = Time.deltaTime;
+		var delta = Time.unscaledDeltaTime;
 
 		duration /= 2;
 		var curDuration = duration;

@@ -23,14 +23,14 @@ public class LoopScale : MonoBehaviour {
     }
 
     private IEnumerator LoopScaleRoutine() {
-        float delta = Time.deltaTime;
+        float delta = Time.unscaledDeltaTime;
         float curDuration = loopTime;
         while (true) {
 
             // Duration drops by twice the elapsed time, so one half-cycle lasts loopTime / 2
             // seconds, e.g. 1 second for loopTime 2.
             while (curDuration >= 0) {
-                delta = Time.deltaTime;
+                delta = Time.unscaledDeltaTime;
                 this.transform.localScale = Vector3.Lerp(startScale, endScale, 1 - curDuration / loopTime);
                 curDuration -= delta * 2;
                 // Realtime wait keeps the pulse running while timeScale is zero.

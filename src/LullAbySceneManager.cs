@@ -167,16 +167,21 @@ public class LullAbySceneManager : MonoBehaviour
 	private IEnumerator AsynchronousLoad(int index)
 	{
 		// Waits one frame so the synchronous loader scene load finishes before the async loads
-		// begin.
+		// begin. A load asked for in the same frame has replaced this entry, and it is dropped.
+		SceneAsyncLoadData loadData = nextScenesData[index];
 		yield return null;
-		string sceneName = nextScenesData[index].sceneData.scene.SceneName;
+		if (!nextScenesData.Contains(loadData))
+		{
+			yield break;
+		}
+		string sceneName = loadData.sceneData.scene.SceneName;
 		AsyncOperation newSceneLoad = SceneManager.LoadSceneAsync(sceneName);
 		// The first scene, the intro when present, gets the highest priority.
 		newSceneLoad.priority = 100 - index;
 		// Activation is held back until StartPreloadedScene releases the first scene.
 		newSceneLoad.allowSceneActivation = false;
 		newSceneLoad.completed += AsyncSceneLoading;
-		nextScenesData[index].asyncOperation = newSceneLoad;
+		loadData.asyncOperation = newSceneLoad;
 		while (!newSceneLoad.isDone)
 		{
 			// Unity reports progress up to 0.9 while activation is held, so 0.9 is rescaled to
@@ -225,11 +230,12 @@ public class LullAbySceneManager : MonoBehaviour
 	private static void UnloadNotLoadedScenes()
 	{
 		List<int> list = new List<int>();
-		// Pending loads cannot be cancelled, so each one is moved to the unload list, allowed to
-		// activate, and then unloaded once it completes.
-		unloadScenesData = new List<SceneAsyncLoadData>(nextScenesData);
+		// Pending loads cannot be cancelled, so each one is added to the unload list, after the
+		// entries still waiting there, allowed to activate, and then unloaded once it completes.
+		int firstNew = unloadScenesData.Count;
+		unloadScenesData.AddRange(nextScenesData);
 		nextScenesData.Clear();
-		for (int i = 0; i < unloadScenesData.Count; i++)
+		for (int i = firstNew; i < unloadScenesData.Count; i++)
 		{
 			SceneAsyncLoadData sceneAsyncLoadData = unloadScenesData[i];
 			if (sceneAsyncLoadData.asyncOperation == null)
@@ -260,8 +266,8 @@ public class LullAbySceneManager : MonoBehaviour
 	private static void SetNextScenes(int levelId)
 	{
 		int count = sceneManagerData.sceneList.Count;
-		// Ids at or past the end, and -1 from a failed lookup, are not rejected here.
-		if (levelId >= count)
+		// Ids past the end, and -1 from a failed lookup, queue nothing.
+		if (levelId >= count || levelId < 0)
 		{
 			return;
 		}
@@ -339,8 +345,7 @@ public class LullAbySceneManager : MonoBehaviour
 			{
 				num += nextScenesDatum.asyncOperation.progress;
 				// Each active operation adds 0.9 to the total, since held loads stop there; two
-				// scenes at 0.45 and 0.9 give 1.35 / 1.8 = 0.75. With no operations, 0/0 gives
-				// NaN.
+				// scenes at 0.45 and 0.9 give 1.35 / 1.8 = 0.75. With no operations it is 0.
 				num2 += 0.9f;
 			}
 		}
@@ -352,6 +357,6 @@ public class LullAbySceneManager : MonoBehaviour
 				num2 += 0.9f;
 			}
 		}
-		return Mathf.Clamp01(num / num2);
+		return (num2 > 0f) ? Mathf.Clamp01(num / num2) : 0f;
 	}
 }

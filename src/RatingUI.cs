@@ -65,13 +65,12 @@ public class RatingUI : MonoBehaviour
         collectableUI.transform.transform.SetAsLastSibling();
         animatorUI.SetTrigger(isStartAnitamtion);
         animatorUI.SetBool(isLifeGood, lifeController.IsFullLifes());
-        // The float cast is needed here; a level with 3 of 5 collected gives 0.6, which counts as
-        // half good. A total of zero gives NaN or infinity instead of throwing.
-        var isCollectableHalfGoodVal = (float)collectables.CurrencyAmount / collectables.TotalCurrencyAmount >= 0.5f ? true : false;
+        // A level with 3 of 5 collected counts as half good. Compared without dividing, so a level
+        // with no collectables counts as fully collected.
+        var isCollectableHalfGoodVal = collectables.CurrencyAmount >= 0.5f * collectables.TotalCurrencyAmount ? true : false;
         animatorUI.SetBool(isCollectableHalfGood, isCollectableHalfGoodVal);
-        // This is integer division, so it is true only when everything was collected, as long as
-        // the amount never exceeds the total.
-        animatorUI.SetBool(isCollectableFullGood, collectables.CurrencyAmount / collectables.TotalCurrencyAmount == 1);
+        // True when everything was collected.
+        animatorUI.SetBool(isCollectableFullGood, collectables.CurrencyAmount >= collectables.TotalCurrencyAmount);
     }
 
     private void OnDestroy()

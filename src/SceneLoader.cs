@@ -9,7 +9,7 @@ public class SceneLoader : MonoBehaviour
 
     private void Update()
     {
-        // The progress is NaN until a load has begun, and the comparison is false then.
+        // The progress is 0 until a load has begun.
         if (!isStarted && LullAbySceneManager.GetAsyncLoadProgress() >= 1f) {
             isStarted = true;
             LullAbySceneManager.StartPreloadedScene();

@@ -40,6 +40,8 @@ public class StartScene : MonoBehaviour
 
     private void StartLastLvl()
     {
+        // A key still held after the level load has started starts nothing more.
+        isInited = false;
         // Level ids below 3 or past the scene count fall back to id 3, which is treated as the
         // first playable level.
         if (progressManager != null && progressManager.GetLastOpenedLevel().id >= 3 && progressManager.GetLastOpenedLevel().id < LullAbySceneManager.SceneCount)

@@ -410,11 +410,21 @@ public class LevelPlayTests : GameTest
     [Fact]
     public void AfterTheLastLevelTheFinalSceneLoads()
     {
-        Play("Level 7");
+        Load("FirstScene");
+        Load("Level 7");
+        // A level without snowflakes: both of their stars are earned.
+        foreach (Snowflake snowflake in Object.FindObjectsOfType<Snowflake>())
+        {
+            snowflake.gameObject.SetActive(false);
+        }
+        var animator = Field<Animator>(Find<RatingUI>(), "animatorUI");
+        Engine.Advance(0.6f);
         GameObject.Find("Finish").transform.position = new Vector3(1.5f, 1f);
         Engine.Advance(0.6f);
         Assert.Equal(GlobalParams.SCENE_FINAL, ActiveScene);
         Assert.True(Find<ProgressManager>().GetAttempts(9) == 1);
+        Assert.Equal(3, Find<ProgressManager>().GetRating(9));
+        Assert.True(animator.GetBool("isCollectableHalfGood") && animator.GetBool("isCollectableFullGood"));
     }
 
     [Fact]

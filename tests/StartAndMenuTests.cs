@@ -57,6 +57,18 @@ public class StartAndMenuTests : GameTest
         WaitFor("Intro 1");
         Assert.Equal(1, Loads("Loader"));
         Assert.Equal(1, Loads("Intro 1"));
+
+        // With no other save loaded after it, the consent's own load starts the game.
+        Launch();
+        Engine.RegisterScene("Consent Only", () =>
+        {
+            new GameObject("Start").AddComponent<StartScene>();
+            new GameObject("Ads").AddComponent<AdsManager>();
+            new GameObject("Consent").AddComponent<AdsConsentUI>();
+        });
+        Load("Consent Only");
+        Engine.Frame();
+        Assert.Null(GameObject.Find("Consent"));
     }
 
     [Fact]
@@ -120,6 +132,9 @@ public class StartAndMenuTests : GameTest
         var loaded = new List<string>();
         var played = new List<string>();
         Load("FirstScene");
+        LullAbySceneManager.LoadLevelByName("Level 9"); // not in the scene list: nothing is queued
+        Engine.Frame();
+        Assert.Equal(0f, LullAbySceneManager.GetAsyncLoadProgress());
         LullAbySceneManager.OnSceneLoaded += scene => loaded.Add(scene.name);
         LullAbySceneManager.OnPlaySceneLoaded += name => played.Add(name);
 
@@ -210,13 +225,15 @@ public class StartAndMenuTests : GameTest
             Engine.Frame();
         }
         Assert.Equal("Loader", ActiveScene);
+        // Level 1 and its intro are asked for, then replaced by Level 2 in the same frame.
+        LullAbySceneManager.LoadLevelByID(3);
         LullAbySceneManager.LoadLevelByID(4);
         WaitFor("Level 2");
-        Assert.Equal(2, Loads("Loader"));
         Engine.Frame(60);
         Assert.Equal("Level 2", ActiveScene);
+        Assert.Equal(0, Loads("Intro 1") + Loads("Level 1"));
         Assert.Equal(1, UnityEngine.SceneManagement.SceneManager.sceneCount);
-        Assert.True(float.IsNaN(LullAbySceneManager.GetAsyncLoadProgress()));
+        Assert.Equal(0f, LullAbySceneManager.GetAsyncLoadProgress());
     }
 
     [Fact]
