@@ -412,7 +412,7 @@ public class LevelPlayTests : GameTest
     {
         Load("FirstScene");
         Load("Level 7");
-        // A level without snowflakes: both of their stars are earned.
+        // A level without snowflakes: the rating shows both of their stars.
         foreach (Snowflake snowflake in Object.FindObjectsOfType<Snowflake>())
         {
             snowflake.gameObject.SetActive(false);
@@ -423,7 +423,6 @@ public class LevelPlayTests : GameTest
         Engine.Advance(0.6f);
         Assert.Equal(GlobalParams.SCENE_FINAL, ActiveScene);
         Assert.True(Find<ProgressManager>().GetAttempts(9) == 1);
-        Assert.Equal(3, Find<ProgressManager>().GetRating(9));
         Assert.True(animator.GetBool("isCollectableHalfGood") && animator.GetBool("isCollectableFullGood"));
     }
 

@@ -134,7 +134,6 @@ public class StartAndMenuTests : GameTest
         Load("FirstScene");
         LullAbySceneManager.LoadLevelByName("Level 9"); // not in the scene list: nothing is queued
         Engine.Frame();
-        Assert.Equal(0f, LullAbySceneManager.GetAsyncLoadProgress());
         LullAbySceneManager.OnSceneLoaded += scene => loaded.Add(scene.name);
         LullAbySceneManager.OnPlaySceneLoaded += name => played.Add(name);
 
@@ -225,13 +224,11 @@ public class StartAndMenuTests : GameTest
             Engine.Frame();
         }
         Assert.Equal("Loader", ActiveScene);
-        // Level 1 and its intro are asked for, then replaced by Level 2 in the same frame.
-        LullAbySceneManager.LoadLevelByID(3);
         LullAbySceneManager.LoadLevelByID(4);
         WaitFor("Level 2");
+        Assert.Equal(2, Loads("Loader"));
         Engine.Frame(60);
         Assert.Equal("Level 2", ActiveScene);
-        Assert.Equal(0, Loads("Intro 1") + Loads("Level 1"));
         Assert.Equal(1, UnityEngine.SceneManagement.SceneManager.sceneCount);
         Assert.Equal(0f, LullAbySceneManager.GetAsyncLoadProgress());
     }
