@@ -16,20 +16,20 @@ public class LevelDataSaver : MonoBehaviour
 		levelManager = LevelManager.singleton;
 		if (levelManager == null)
 		{
-			levelManager = Object.FindObjectOfType<LevelManager>();
+			levelManager = FindObjectOfType<LevelManager>();
 		}
 		if (progressManager == null)
 		{
-			progressManager = Object.FindObjectOfType<ProgressManager>();
+			progressManager = FindObjectOfType<ProgressManager>();
 		}
 		collectables = CollectableController.singleton;
 		if (collectables == null)
 		{
-			collectables = Object.FindObjectOfType<CollectableController>();
+			collectables = FindObjectOfType<CollectableController>();
 		}
 		if (lifeController == null)
 		{
-			lifeController = Object.FindObjectOfType<LifeController>();
+			lifeController = FindObjectOfType<LifeController>();
 		}
 		// Subscribed in Start but removed in OnDisable, so disabling and re-enabling the object
 		// leaves it unsubscribed.
@@ -51,7 +51,7 @@ public class LevelDataSaver : MonoBehaviour
 		// with no currency gives both currency stars.
 		int rating = (lifeController.IsFullLifes() ? 1 : 0) + ((collectables.CurrencyAmount >= 0.5f * collectables.TotalCurrencyAmount) ? 1 : 0) + ((collectables.CurrencyAmount >= collectables.TotalCurrencyAmount) ? 1 : 0);
 		// Keeps the best currency count across runs rather than the latest one.
-		int num = ((progressManager.GetCurrencyAmount(LullAbySceneManager.CurrentSceneID) >= collectables.CurrencyAmount) ? progressManager.GetCurrencyAmount(LullAbySceneManager.CurrentSceneID) : collectables.CurrencyAmount);
-		progressManager.UpdateLevelBest(LullAbySceneManager.CurrentSceneID, isOpen: true, isCompleted: true, num, collectables.TotalCurrencyAmount, attempts, rating);
+		int bestCurrencyAmount = ((progressManager.GetCurrencyAmount(LullAbySceneManager.CurrentSceneID) >= collectables.CurrencyAmount) ? progressManager.GetCurrencyAmount(LullAbySceneManager.CurrentSceneID) : collectables.CurrencyAmount);
+		progressManager.UpdateLevelBest(LullAbySceneManager.CurrentSceneID, isOpen: true, isCompleted: true, bestCurrencyAmount, collectables.TotalCurrencyAmount, attempts, rating);
 	}
 }

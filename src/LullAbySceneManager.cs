@@ -66,13 +66,13 @@ public class LullAbySceneManager : MonoBehaviour
 		if (_singleton == null)
 		{
 			_singleton = this;
-			UnityEngine.Object.DontDestroyOnLoad(base.gameObject);
+			DontDestroyOnLoad(gameObject);
 		}
 		else
 		{
 			// Only the component is destroyed, so the duplicate's GameObject stays in the new
 			// scene.
-			UnityEngine.Object.Destroy(this);
+			Destroy(this);
 			return;
 		}
 		sceneManagerData = Resources.Load<SceneManagerData>("Scenes");
@@ -93,7 +93,7 @@ public class LullAbySceneManager : MonoBehaviour
 		SceneManager.sceneLoaded -= SceneLoadedHander;
 	}
 
-	private void SceneLoadedHander(Scene scene, LoadSceneMode arg1)
+	private void SceneLoadedHander(Scene scene, LoadSceneMode mode)
 	{
 		// FindIndex returns -1 when the loaded scene is not a level, so next-level searches then
 		// start from index 0.
@@ -106,16 +106,16 @@ public class LullAbySceneManager : MonoBehaviour
 
 	public static bool IsNextAvailible()
 	{
-		int num = -1;
+		int nextLevelId = -1;
 		for (int i = currentLevelId + 1; i < sceneManagerData.sceneList.Count; i++)
 		{
 			if (sceneManagerData.sceneList[i].sceneType == SceneData.SceneType.Level)
 			{
-				num = i;
+				nextLevelId = i;
 				break;
 			}
 		}
-		if (num >= 0)
+		if (nextLevelId >= 0)
 		{
 			return true;
 		}
@@ -124,18 +124,18 @@ public class LullAbySceneManager : MonoBehaviour
 
 	public static void LoadNextLevel()
 	{
-		int num = -1;
+		int nextLevelId = -1;
 		for (int i = currentLevelId + 1; i < sceneManagerData.sceneList.Count; i++)
 		{
 			if (sceneManagerData.sceneList[i].sceneType == SceneData.SceneType.Level)
 			{
-				num = i;
+				nextLevelId = i;
 				break;
 			}
 		}
-		if (num >= 0)
+		if (nextLevelId >= 0)
 		{
-			LoadLevelByID(num);
+			LoadLevelByID(nextLevelId);
 		}
 	}
 
@@ -186,8 +186,8 @@ public class LullAbySceneManager : MonoBehaviour
 		{
 			// Unity reports progress up to 0.9 while activation is held, so 0.9 is rescaled to
 			// 100%.
-			float num = Mathf.Clamp01(newSceneLoad.progress / 0.9f);
-			LullDebug.Debug($"{sceneName} loading progress: {num * 100f}%");
+			float progress = Mathf.Clamp01(newSceneLoad.progress / 0.9f);
+			LullDebug.Debug($"{sceneName} loading progress: {progress * 100f}%");
 			// Loading stops at 0.9 until activation is allowed, so the loop exits there instead of
 			// waiting for isDone.
 			if (newSceneLoad.progress >= 0.9f)
@@ -229,7 +229,7 @@ public class LullAbySceneManager : MonoBehaviour
 
 	private static void UnloadNotLoadedScenes()
 	{
-		List<int> list = new List<int>();
+		List<int> droppedIndices = new List<int>();
 		// Pending loads cannot be cancelled, so each one is added to the unload list, after the
 		// entries still waiting there, allowed to activate, and then unloaded once it completes.
 		int firstNew = unloadScenesData.Count;
@@ -242,7 +242,7 @@ public class LullAbySceneManager : MonoBehaviour
 			{
 				// Entries whose coroutine has not yet created an operation are dropped; they are
 				// removed in reverse order so earlier indices stay valid.
-				list.Add(i);
+				droppedIndices.Add(i);
 			}
 			else if (sceneAsyncLoadData.asyncOperation.progress >= 0.9f)
 			{
@@ -257,9 +257,9 @@ public class LullAbySceneManager : MonoBehaviour
 				_singleton.StartCoroutine(UnloadSceneAfterItLoads(sceneAsyncLoadData));
 			}
 		}
-		for (int j = list.Count - 1; j >= 0; j--)
+		for (int j = droppedIndices.Count - 1; j >= 0; j--)
 		{
-			unloadScenesData.RemoveAt(list[j]);
+			unloadScenesData.RemoveAt(droppedIndices[j]);
 		}
 	}
 
@@ -310,14 +310,14 @@ public class LullAbySceneManager : MonoBehaviour
 		asop.completed -= _singleton.AsyncSceneUnLoading;
 		// The same operation object identifies the entry, because scene names are read from the
 		// stored data.
-		int num = unloadScenesData.FindIndex((SceneAsyncLoadData x) => x.asyncOperation == asop);
-		string sceneName = unloadScenesData[num].sceneData.scene.SceneName;
+		int index = unloadScenesData.FindIndex((SceneAsyncLoadData x) => x.asyncOperation == asop);
+		string sceneName = unloadScenesData[index].sceneData.scene.SceneName;
 		for (int i = 0; i < SceneManager.sceneCount; i++)
 		{
 			if (SceneManager.GetSceneAt(i).name == sceneName)
 			{
 				SceneManager.UnloadSceneAsync(sceneName);
-				unloadScenesData.RemoveAt(num);
+				unloadScenesData.RemoveAt(index);
 			}
 		}
 	}
@@ -325,38 +325,38 @@ public class LullAbySceneManager : MonoBehaviour
 	private void AsyncSceneLoading(AsyncOperation asop)
 	{
 		// Removing the entry on completion keeps nextScenesData limited to loads still in flight.
-		int num = nextScenesData.FindIndex((SceneAsyncLoadData x) => x.asyncOperation == asop);
-		SceneAsyncLoadData sceneAsyncLoadData = nextScenesData[num];
+		int index = nextScenesData.FindIndex((SceneAsyncLoadData x) => x.asyncOperation == asop);
+		SceneAsyncLoadData sceneAsyncLoadData = nextScenesData[index];
 		if (sceneAsyncLoadData.sceneData.sceneType == SceneData.SceneType.Level && OnPlaySceneLoaded != null)
 		{
 			OnPlaySceneLoaded(sceneAsyncLoadData.sceneData.scene.SceneName);
 		}
 		asop.completed -= AsyncSceneLoading;
-		nextScenesData.RemoveAt(num);
+		nextScenesData.RemoveAt(index);
 	}
 
 	public static float GetAsyncLoadProgress()
 	{
-		float num = 0f;
-		float num2 = 0f;
-		foreach (SceneAsyncLoadData nextScenesDatum in nextScenesData)
+		float progressSum = 0f;
+		float progressMax = 0f;
+		foreach (SceneAsyncLoadData nextSceneData in nextScenesData)
 		{
-			if (nextScenesDatum != null && nextScenesDatum.asyncOperation != null)
+			if (nextSceneData != null && nextSceneData.asyncOperation != null)
 			{
-				num += nextScenesDatum.asyncOperation.progress;
+				progressSum += nextSceneData.asyncOperation.progress;
 				// Each active operation adds 0.9 to the total, since held loads stop there; two
 				// scenes at 0.45 and 0.9 give 1.35 / 1.8 = 0.75. With no operations it is 0.
-				num2 += 0.9f;
+				progressMax += 0.9f;
 			}
 		}
-		foreach (SceneAsyncLoadData unloadScenesDatum in unloadScenesData)
+		foreach (SceneAsyncLoadData unloadSceneData in unloadScenesData)
 		{
-			if (unloadScenesDatum != null && unloadScenesDatum.asyncOperation != null)
+			if (unloadSceneData != null && unloadSceneData.asyncOperation != null)
 			{
-				num += unloadScenesDatum.asyncOperation.progress;
-				num2 += 0.9f;
+				progressSum += unloadSceneData.asyncOperation.progress;
+				progressMax += 0.9f;
 			}
 		}
-		return (num2 > 0f) ? Mathf.Clamp01(num / num2) : 0f;
+		return (progressMax > 0f) ? Mathf.Clamp01(progressSum / progressMax) : 0f;
 	}
 }

@@ -45,11 +45,11 @@ public class ProgressManager : MonoBehaviour
 		if (_singleton == null)
 		{
 			_singleton = this;
-			Object.DontDestroyOnLoad(this);
+			DontDestroyOnLoad(this);
 		}
 		else if (_singleton != this)
 		{
-			Object.Destroy(this);
+			Destroy(this);
 			return;
 		}
 		// Forces the binary serializer before loading so the stored file is read with the same
@@ -80,34 +80,34 @@ public class ProgressManager : MonoBehaviour
 		{
 			levelsData = SaveGame.Load(GlobalParams.SAVE_PARAMS_LEVELSDATA, levelsData);
 		}
-		// The flag is false only on first run, when no save exists yet; only then is the first
+		// hasSavedData is false only on first run, when no save exists yet; only then is the first
 		// level opened by default.
-		bool flag = true;
+		bool hasSavedData = true;
 		if (levelsData == null)
 		{
 			levelsData = new Dictionary<int, LevelParameters>();
-			flag = false;
+			hasSavedData = false;
 		}
-		int num = 0;
-		bool flag2 = false;
+		int sceneId = 0;
+		bool isFirstLevelOpened = false;
 		if (scenes != null)
 		{
 			foreach (SceneData scene in scenes.sceneList)
 			{
 				// Keys are scene list indices, not level counters, so non-level scenes still
 				// consume an id.
-				if (scene.sceneType == SceneData.SceneType.Level && !levelsData.ContainsKey(num))
+				if (scene.sceneType == SceneData.SceneType.Level && !levelsData.ContainsKey(sceneId))
 				{
-					LevelParameters levelParameters = new LevelParameters(num, newIsOpen: false, newIsCompleted: false);
-					if (!flag2 && !flag)
+					LevelParameters levelParameters = new LevelParameters(sceneId, newIsOpen: false, newIsCompleted: false);
+					if (!isFirstLevelOpened && !hasSavedData)
 					{
-						levelParameters = new LevelParameters(num, newIsOpen: true, newIsCompleted: false);
-						flag2 = true;
+						levelParameters = new LevelParameters(sceneId, newIsOpen: true, newIsCompleted: false);
+						isFirstLevelOpened = true;
 					}
 					// Each new entry triggers a full save of the dictionary.
 					UpdateLevelData(levelParameters);
 				}
-				num++;
+				sceneId++;
 			}
 		}
 	}
@@ -169,11 +169,11 @@ public class ProgressManager : MonoBehaviour
 
 	public void UnlockAllLevels()
 	{
-		foreach (KeyValuePair<int, LevelParameters> levelsDatum in levelsData)
+		foreach (KeyValuePair<int, LevelParameters> levelData in levelsData)
 		{
 			// UnlockLevel only changes existing values here, never adds keys, so the dictionary is
 			// not modified structurally during enumeration.
-			UnlockLevel(levelsDatum.Key);
+			UnlockLevel(levelData.Key);
 		}
 	}
 
