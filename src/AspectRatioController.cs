@@ -29,7 +29,7 @@ public class AspectRatioController : MonoBehaviour
             }
         }
 
-        float curAspect = (float)Screen.width / (float)Screen.height;
+        float curAspect = (float)Screen.width / Screen.height;
 
         // Screens narrower than 16:10 get both cameras cut to 80% height and the blocker shown.
         if (curAspect < 1.6f)

@@ -3,14 +3,14 @@ public class CollectablesCollectorScript : ObjectBuilderScript
 {
 	private void OnDrawGizmosSelected()
 	{
-		if (!(currentPosition == null))
+		if (currentPosition != null)
 		{
 			Gizmos.color = gizmoColor;
 			for (int i = 0; i <= 6; i++)
 			{
 				// Draws seven markers, heights 0 through 6, one platformHeight apart above the
 				// cursor.
-				Gizmos.DrawSphere(currentPosition.position + Vector3.up * (float)i * platformHeight, 0.15f);
+				Gizmos.DrawSphere(currentPosition.position + Vector3.up * i * platformHeight, 0.15f);
 			}
 		}
 	}

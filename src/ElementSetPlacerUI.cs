@@ -157,12 +157,12 @@ public class ElementSetPlacerUI : MonoBehaviour {
 	/// Repositions the head of every non-empty queue, not just the height that changed.
 	/// </summary>
 	public void PlaceElements() {
-		int count = 0;
+		int height = 0;
 		foreach (var element in elementPlacer.platforms) {
-			count = element.Key;
+			height = element.Key;
 			var queue = element.Value;
 			if (queue != null && queue.Count > 0) {
-				queue.Peek().transform.position = GetPlacePosition(count, queue.Peek());
+				queue.Peek().transform.position = GetPlacePosition(height, queue.Peek());
 			}
 		}
 	}
@@ -171,6 +171,6 @@ public class ElementSetPlacerUI : MonoBehaviour {
         float platformOffsetY = element.GetComponentInChildren<Collider2D>().bounds.extents.y * 2;
         // Slot step equals collider height plus elementSpaces; e.g. a 2-unit collider at index 3
         // gives placementPosition + (0, 6 + 60, 0) with the default spacing.
-        return placementPosition + new Vector3(0, index * platformOffsetY, 0) + ((float)index * elementSpaces);
+        return placementPosition + new Vector3(0, index * platformOffsetY, 0) + (index * elementSpaces);
 	}
 }

@@ -12,13 +12,13 @@ public class LevelGridLayoutUI : MonoBehaviour {
         var progressManager = FindObjectOfType<ProgressManager>();
         var lastOpenedlevelId = progressManager.GetLastOpenedLevel().id;
 
-        int num = 1;
+        int levelNumber = 1;
         bool isOpen = false;
 
         LullDebug.Debug("LevelGridLayoutUI started");
 
-        // Index 0 of the scene list is skipped. The list index is used as the level id, while num
-        // counts only Level entries to give the displayed number.
+        // Index 0 of the scene list is skipped. The list index is used as the level id, while
+        // levelNumber counts only Level entries to give the displayed number.
         for (int i = 1; i < sceneDataList.sceneList.Count; i++)
         {
             if (sceneDataList.sceneList[i].sceneType == SceneData.SceneType.Level)
@@ -28,9 +28,9 @@ public class LevelGridLayoutUI : MonoBehaviour {
                 var panelUI = curPanel.GetComponent<LevelGridElementUI>();
                 // A level is open when its scene index is at or below the last opened level id, or
                 // when isAllUnlocked is set.
-                isOpen = (isAllUnlocked) ? true : (i <= lastOpenedlevelId) ? true : false;
-                panelUI.SetlevelInfo(isOpen, i, num, progressManager.GetRating(i));
-                num++;
+                isOpen = isAllUnlocked || i <= lastOpenedlevelId;
+                panelUI.SetlevelInfo(isOpen, i, levelNumber, progressManager.GetRating(i));
+                levelNumber++;
                 LullDebug.Debug("Level added");
             }
         }

@@ -15,7 +15,7 @@ public class LevelGridUI : MonoBehaviour {
 		var progressManager = FindObjectOfType<ProgressManager>();
 		var lastOpenedlevelId = progressManager.GetLastOpenedLevel().id;
 
-		int num = 1;
+		int levelNumber = 1;
         GameObject curRow = null;
         int curRowSize = 0;
         for (int i = 1; i < sceneDataList.sceneList.Count; i++)
@@ -34,9 +34,9 @@ public class LevelGridUI : MonoBehaviour {
                 var panelUI = curPanel.GetComponent<LevelGridElementUI>();
                 // The unlock rule matches LevelGridLayoutUI, comparing the scene index against the
                 // last opened level id.
-                bool isOpen = (isAllUnlocked) ? true : (i <= lastOpenedlevelId) ? true : false;
-                panelUI.SetlevelInfo(isOpen, i, num, progressManager.GetRating(i));
-				num++;
+                bool isOpen = isAllUnlocked || i <= lastOpenedlevelId;
+                panelUI.SetlevelInfo(isOpen, i, levelNumber, progressManager.GetRating(i));
+				levelNumber++;
                 curRowSize--;
 			}
 		}

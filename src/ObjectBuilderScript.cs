@@ -15,10 +15,10 @@ public class ObjectBuilderScript : MonoBehaviour
 	{
 		// The height argument is in platform steps, so height 2 with platformHeight 1 spawns two
 		// units above the cursor.
-		GameObject gameObject = Object.Instantiate(platform, currentPosition.position + new Vector3(0f, platformHeight * (float)height, 0f), Quaternion.identity);
+		GameObject newPlatform = Instantiate(platform, currentPosition.position + new Vector3(0f, platformHeight * height, 0f), Quaternion.identity);
 		if (objParent != null)
 		{
-			gameObject.transform.SetParent(objParent);
+			newPlatform.transform.SetParent(objParent);
 		}
 		// Advances the cursor one platform width to the right so the next call places beside this
 		// one.
@@ -28,13 +28,13 @@ public class ObjectBuilderScript : MonoBehaviour
 	public virtual void ChangeCurPosition(int xoffset)
 	{
 		// Negative offsets move the cursor left; the width comes from the platform prefab.
-		float d = (float)xoffset * PlatformPlacerUI.GetPlatformOffset(platform);
-		currentPosition.position += new Vector3(d, 0f, 0f);
+		float offsetX = xoffset * PlatformPlacerUI.GetPlatformOffset(platform);
+		currentPosition.position += new Vector3(offsetX, 0f, 0f);
 	}
 
 	private void OnDrawGizmosSelected()
 	{
-		if (!(currentPosition == null))
+		if (currentPosition != null)
 		{
 			Gizmos.color = gizmoColor;
 			// Draws the vertical guide five steps high plus one horizontal tick per step, each one
@@ -42,7 +42,7 @@ public class ObjectBuilderScript : MonoBehaviour
 			Gizmos.DrawLine(currentPosition.position, currentPosition.position + Vector3.up * 5f * platformHeight);
 			for (int i = 1; i <= 5; i++)
 			{
-				Gizmos.DrawLine(currentPosition.position + Vector3.up * (float)i * platformHeight, currentPosition.position + Vector3.up * (float)i * platformHeight + Vector3.right * PlatformPlacerUI.GetPlatformOffset(platform));
+				Gizmos.DrawLine(currentPosition.position + Vector3.up * i * platformHeight, currentPosition.position + Vector3.up * i * platformHeight + Vector3.right * PlatformPlacerUI.GetPlatformOffset(platform));
 			}
 		}
 	}

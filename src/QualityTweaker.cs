@@ -3,7 +3,7 @@ public class QualityTweaker : MonoBehaviour
 {
 	private void Awake()
 	{
-		Object.DontDestroyOnLoad(this);
+		DontDestroyOnLoad(this);
 	}
 
 	private void Start()
@@ -19,10 +19,10 @@ public class QualityTweaker : MonoBehaviour
 		Application.targetFrameRate = 60;
 		// Scales down to 720 lines keeping aspect ratio, e.g. 1920x1080 becomes 1280x720; screens
 		// at or below 720 are left unchanged.
-		float num = 720f / (float)Screen.currentResolution.height;
-		if (num < 1f)
+		float scale = 720f / Screen.currentResolution.height;
+		if (scale < 1f)
 		{
-			Screen.SetResolution((int)((float)Screen.currentResolution.width * num), (int)((float)Screen.currentResolution.height * num), fullscreen: true);
+			Screen.SetResolution((int)(Screen.currentResolution.width * scale), (int)(Screen.currentResolution.height * scale), fullscreen: true);
 		}
 	}
 }
