@@ -40,7 +40,7 @@ public class AnalitycsManager : MonoBehaviour
     /// Only handlers are removed here; the cached references stay. Because lookups run only when a
     /// reference is null, a controller from an unloaded scene is not looked up again.
     /// </summary>
-    private void UnSubscribeFromEvents(UnityEngine.SceneManagement.Scene arg0)
+    private void UnSubscribeFromEvents(UnityEngine.SceneManagement.Scene scene)
     {
         if (tutorialController != null)
         {
@@ -58,7 +58,7 @@ public class AnalitycsManager : MonoBehaviour
         }
     }
 
-    private void SubscribeToEvents(UnityEngine.SceneManagement.Scene scene, UnityEngine.SceneManagement.LoadSceneMode arg1)
+    private void SubscribeToEvents(UnityEngine.SceneManagement.Scene scene, UnityEngine.SceneManagement.LoadSceneMode mode)
     {
         // Every event sent after this carries the name of the most recently loaded scene,
         // including additive loads.

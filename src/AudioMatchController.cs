@@ -165,7 +165,7 @@ public class AudioMatchController : MonoBehaviour
         }
     }
 
-    private void OnFinishReachedHandler(bool obj)
+    private void OnFinishReachedHandler(bool isBasicAnimationOn)
     {
         shortEffectsAudioSource.PlayOneShot(FinishClip);
     }
@@ -175,7 +175,7 @@ public class AudioMatchController : MonoBehaviour
         shortEffectsAudioSource.PlayOneShot(tornadoShowClip);
     }
 
-    private void OnPlatformSelectedHandler(int obj)
+    private void OnPlatformSelectedHandler(int height)
     {
         if (shortEffectsAudioSource2 != null)
         {
@@ -190,7 +190,7 @@ public class AudioMatchController : MonoBehaviour
         }
     }
 
-    private void OnRespawnPointReachedHandler(RespawnPoint obj)
+    private void OnRespawnPointReachedHandler(RespawnPoint respawnPoint)
     {
         shortEffectsAudioSource.PlayOneShot(respawnClip);
     }

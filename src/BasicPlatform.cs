@@ -40,12 +40,12 @@ public class BasicPlatform : MonoBehaviour
 
     }
 
-    private void OnAddOffsetToAllObjectsHandler(float obj)
+    private void OnAddOffsetToAllObjectsHandler(float offset)
     {
         Reset();
     }
 
-    private void OnNewStartSetHandler(Vector3 arg1, int arg2)
+    private void OnNewStartSetHandler(Vector3 newStart, int height)
     {
         Reset();
     }

@@ -54,7 +54,7 @@ public class BouncerPlatform : MonoBehaviour
     /// Death returns the platform to its start state: bouncer1 hidden, both animator triggers
     /// cleared, slow-down visible and bouncers facing right again.
     /// </summary>
-    private void OnPLayerDieHandler(bool obj)
+    private void OnPLayerDieHandler(bool isObstacle)
     {
         ResetPlatformState();
     }

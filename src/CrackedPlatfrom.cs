@@ -53,12 +53,12 @@ public class CrackedPlatfrom : MonoBehaviour
         LevelManager.singleton.OnAddOffsetToAllObjects += OnAddOffsetToAllObjectsHandler;
     }
 
-    private void OnAddOffsetToAllObjectsHandler(float obj)
+    private void OnAddOffsetToAllObjectsHandler(float offset)
     {
         Reset();
     }
 
-    private void OnNewStartSetHandler(Vector3 arg1, int arg2)
+    private void OnNewStartSetHandler(Vector3 newStart, int height)
     {
         Reset();
     }

@@ -42,7 +42,7 @@ public class ElementSetPlacerUI : MonoBehaviour {
         OnInited?.Invoke();
     }
 
-    private void OnRespawnHandler(Vector3 arg1, int arg2) {
+    private void OnRespawnHandler(Vector3 newStart, int height) {
         UnblockPlatforms();
         platformCameraGO.SetActive(true);
     }

@@ -15,7 +15,7 @@ public class ParallaxSpeedSetter : MonoBehaviour
         LevelManager.singleton.OnLevelSpeedChanged += OnLevelSpeedChangedHandler;
     }
 
-    private void OnLevelSpeedChangedHandler(float obj)
+    private void OnLevelSpeedChangedHandler(float newSpeed)
     {
         this.parallax.speed = speedCoef * LevelManager.singleton.LevelSpeed;
     }
