@@ -11,7 +11,7 @@ public class ElementSetPlacerUI : MonoBehaviour {
 	public Vector3 placementPosition = new Vector3(100, 100, -1);
 	[SerializeField] private Vector3 elementSpaces = new Vector3(0, 20, 0);
 	[SerializeField] float platformShowTimeDelay = 0.1f;
-	private PlatformSet elementPlacer;
+	private PlatformSet platformSet;
     private GameObject platformCameraGO;
     public bool isInited = false;
     public static Action<GameObject, bool> OnBlockGameObject;
@@ -31,11 +31,11 @@ public class ElementSetPlacerUI : MonoBehaviour {
     public void Init()
     {
 
-        elementPlacer = LevelManager.singleton.platformSet;
+        platformSet = LevelManager.singleton.platformSet;
         // Hooked only in Init, which runs after every row is collected; OnDisable unhooks these
         // only if isInited is true.
-        elementPlacer.OnPlatformRemoved += PlatformRemoveHandler;
-        elementPlacer.OnPlatformListChanged += OnPlatformListChangedHandler;
+        platformSet.OnPlatformRemoved += PlatformRemoveHandler;
+        platformSet.OnPlatformListChanged += OnPlatformListChangedHandler;
         LevelManager.singleton.OnNewStartSet += OnRespawnHandler;
         PlaceElements();
         isInited = true;
@@ -53,8 +53,8 @@ public class ElementSetPlacerUI : MonoBehaviour {
 
 	private void OnDisable() {
         if (isInited) {
-            elementPlacer.OnPlatformRemoved -= PlatformRemoveHandler;
-            elementPlacer.OnPlatformListChanged -= OnPlatformListChangedHandler;
+            platformSet.OnPlatformRemoved -= PlatformRemoveHandler;
+            platformSet.OnPlatformListChanged -= OnPlatformListChangedHandler;
             LevelManager.singleton.OnNewStartSet -= OnRespawnHandler;
         }
         PlacementOccupationChecker.OnFinishDetected -= OnFinishDetectedHandler;
@@ -78,7 +78,7 @@ public class ElementSetPlacerUI : MonoBehaviour {
 	}
 
 	private void OnBlockedHandler(int height) {
-		var result = elementPlacer.GetList(height);
+		var result = platformSet.GetList(height);
         if (result != null && result.Count > 0)
         {
             BlockPlatform(result.Peek(), true);
@@ -88,7 +88,7 @@ public class ElementSetPlacerUI : MonoBehaviour {
     public Transform BlockRandomPlatform()
     {
         List<Platform> platforms = new List<Platform>();
-        foreach (var list in elementPlacer.platforms.Values)
+        foreach (var list in platformSet.platforms.Values)
         {
             // Only selectable queue heads can be picked, so a platform already in flight is never
             // blocked.
@@ -125,7 +125,7 @@ public class ElementSetPlacerUI : MonoBehaviour {
 
     private void UnblockPlatforms()
     {
-        foreach (var list in elementPlacer.platforms.Values)
+        foreach (var list in platformSet.platforms.Values)
         {
             // The randomly blocked platform stays blocked until UnBlockRandomPlatform is called.
             if (list != null && list.Count > 0 && list.Peek() != randomlyBlockedPlatform)
@@ -141,7 +141,7 @@ public class ElementSetPlacerUI : MonoBehaviour {
     }
 
 	private void PlacePlatformInSlot(int height) {
-		var list = elementPlacer.GetList(height);
+		var list = platformSet.GetList(height);
 		if (list != null && list.Count > 0) {
 			var element = list.Peek();
 			element.transform.position = GetPlacePosition(height, element);
@@ -158,7 +158,7 @@ public class ElementSetPlacerUI : MonoBehaviour {
 	/// </summary>
 	public void PlaceElements() {
 		int height = 0;
-		foreach (var element in elementPlacer.platforms) {
+		foreach (var element in platformSet.platforms) {
 			height = element.Key;
 			var queue = element.Value;
 			if (queue != null && queue.Count > 0) {

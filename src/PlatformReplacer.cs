@@ -9,7 +9,7 @@ public class PlatformReplacer : MonoBehaviour {
 
 	[SerializeField] private Vector3 hiddenPosition = new Vector3(100, 100, -100);
 	[SerializeField] private int height = 1;
-	private PlatformSet elementPlacer;
+	private PlatformSet platformSet;
 	private ElementSetPlacerUI elementPlacerUI;
 	private System.Collections.Generic.List<GameObject> platformList = new System.Collections.Generic.List<GameObject>();
 	/// <summary>
@@ -29,7 +29,7 @@ public class PlatformReplacer : MonoBehaviour {
 
 	void Start () {
 		elementPlacerUI = FindObjectOfType<ElementSetPlacerUI>();
-		elementPlacer = LevelManager.singleton.platformSet;
+		platformSet = LevelManager.singleton.platformSet;
 		StartCoroutine(AddManyPlatformsToList(LevelManager.singleton.platformSetSize));
 	}
 	
@@ -63,7 +63,7 @@ public class PlatformReplacer : MonoBehaviour {
 				Platform.platformCount--;
 			}
 		}
-		elementPlacer.AddElementList(platformList, height);		//добавление сразу всех платформ за раз вместо добавления в цикле сразу по отдельной платфоме
+		platformSet.AddElementList(platformList, height);		//добавление сразу всех платформ за раз вместо добавления в цикле сразу по отдельной платфоме
 		HideAllPlatfroms();
 		CheckAllRows();
 	}
@@ -72,7 +72,7 @@ public class PlatformReplacer : MonoBehaviour {
 		while (Platform.platformCount > 0)
 			yield return null;
 		SortList();
-		elementPlacer.AddElementList(platformList, height);     //добавление сразу всех платформ за раз вместо добавления в цикле сразу по отдельной платфоме
+		platformSet.AddElementList(platformList, height);     //добавление сразу всех платформ за раз вместо добавления в цикле сразу по отдельной платфоме
 		HideAllPlatfroms();
 		CheckAllRows();
 	}
