@@ -14,27 +14,27 @@ public class AudioManager : MonoBehaviour {
 
     void SaveSFXState (bool isEnabled)
     {
-        PlayerPrefs.SetInt (sfxEnabled, isEnabled ? 1 : 0);
+        PlayerPrefs.SetInt (sfxEnabled, isEnabled ? GlobalParams.YES_VALUE : GlobalParams.NO_VALUE);
         PlayerPrefs.Save ();
     }
 
     void SaveMusicState (bool isEnabled)
     {
-        PlayerPrefs.SetInt (musicEnabled, isEnabled ? 1 : 0);
+        PlayerPrefs.SetInt (musicEnabled, isEnabled ? GlobalParams.YES_VALUE : GlobalParams.NO_VALUE);
         PlayerPrefs.Save ();
     }
 
     bool LoadSFXState ()
     {
         // A missing key counts as enabled, so sound is on at first launch.
-        if (PlayerPrefs.GetInt (sfxEnabled, 1) == 1)
+        if (PlayerPrefs.GetInt (sfxEnabled, GlobalParams.YES_VALUE) == GlobalParams.YES_VALUE)
             return true;
         else return false;
     }
 
     bool LoadMusicState ()
     {
-        if (PlayerPrefs.GetInt (musicEnabled, 1) == 1)
+        if (PlayerPrefs.GetInt (musicEnabled, GlobalParams.YES_VALUE) == GlobalParams.YES_VALUE)
             return true;
         else return false;
     }

@@ -11,7 +11,6 @@ public class FireEatingFX : MonoBehaviour
     {
         if (collision.tag == GlobalParams.TAG_PLAYER)
         {
-            var main = particle.sizeOverLifetime;
             // Called once per player entry; repeated entries run several growth routines at once.
             StartCoroutine(ChangeScaleOverTime(0.15f, 5));
         }

@@ -81,7 +81,6 @@ public class FirstPlannRandomFlyer : MonoBehaviour
             {
                 // t runs from 0 at the start toward 1 as the picture reaches the player's x.
                 float t = 1 - (picTrans.position.x - aby.position.x) / distnaceX;
-                float d = (picTrans.position.y - aby.position.y) / distnaceY;
                 picture.enabled = true;
 
                 // Glides toward the player's height plus 0.5, shrinking from scale 3 to 0.

@@ -42,7 +42,7 @@ public class FollowerEffectMover : MonoBehaviour
     {
         if (collision.tag == GlobalParams.TAG_PLAYER)
         {
-            LullDebug.Debug($"Aby left kill zone!");
+            LullDebug.Debug("Aby left kill zone!");
             // Plays the same clip backward from its end, so the follower retreats along the path
             // it came.
             anim["FoillowerMove"].normalizedTime = 1;

@@ -26,10 +26,10 @@ public class PlatformSelectorCamera : MonoBehaviour
     private void CheckSizeBounds() {
         // Screen x of the platform's right edge; anything past Screen.width is off screen.
         var rightScreenBound = platfCam.WorldToScreenPoint(this.newPosition + new Vector3(this.platformWidth, 0, 0)).x;
-        var min =  rightScreenBound- Screen.width; 
-        if (min > 0) {
+        var overflow =  rightScreenBound- Screen.width; 
+        if (overflow > 0) {
             // Shifts the camera right by the overflow in pixels so the whole platform fits.
-            this.platfCam.transform.position = platfCam.ScreenToWorldPoint(platfCam.WorldToScreenPoint(this.platfCam.transform.position) + new Vector3(min, 0));
+            this.platfCam.transform.position = platfCam.ScreenToWorldPoint(platfCam.WorldToScreenPoint(this.platfCam.transform.position) + new Vector3(overflow, 0));
         }
         
     }

@@ -62,12 +62,12 @@ public class RatingUI : MonoBehaviour
         lifeUI.transform.SetParent(this.transform);
         lifeUI.transform.SetAsLastSibling();
         collectableUI.transform.SetParent(this.transform);
-        collectableUI.transform.transform.SetAsLastSibling();
+        collectableUI.transform.SetAsLastSibling();
         animatorUI.SetTrigger(isStartAnitamtion);
         animatorUI.SetBool(isLifeGood, lifeController.IsFullLifes());
         // A level with 3 of 5 collected counts as half good. Compared without dividing, so a level
         // with no collectables counts as fully collected.
-        var isCollectableHalfGoodVal = collectables.CurrencyAmount >= 0.5f * collectables.TotalCurrencyAmount ? true : false;
+        var isCollectableHalfGoodVal = collectables.CurrencyAmount >= 0.5f * collectables.TotalCurrencyAmount;
         animatorUI.SetBool(isCollectableHalfGood, isCollectableHalfGoodVal);
         // True when everything was collected.
         animatorUI.SetBool(isCollectableFullGood, collectables.CurrencyAmount >= collectables.TotalCurrencyAmount);
